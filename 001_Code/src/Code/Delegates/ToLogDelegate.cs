@@ -1,0 +1,6 @@
+using SendTo.Code.Enums;
+
+namespace SendTo.Code.Delegates
+{
+    public delegate string ToLogDelegate(string logText, LogModule logModule);
+}

@@ -1,0 +1,41 @@
+namespace SendTo.Code.Enums
+{
+    public enum ReturnCode
+    {
+        OK = 0,
+        NOT_IMPLEMENTED = 1,
+        INVALID_ARGUMENT = 2,
+        DEPRECATED = 3,
+        INVALID_STATE = 4,
+        SERVER_BUSY = 5,
+        SYSTEM_UNAVAILABLE = 6,
+        ACCESS_DENIED = 10,
+        MAX_SIZE_LIMIT = 12,
+        PARENT_NOT_FOUND = 13,
+        PARENT_DELETED = 14,
+        INVALID_NAME = 15,
+        NAME_IS_NOT_UNIQUE = 16,
+        MAX_USER_LIMIT = 17,
+        MAX_DATAROOM_LIMIT = 18,
+        PATH_INVALID = 20,
+        NOT_A_DOCUMENT = 21,
+        NOT_FROZEN = 22,
+        OBJECT_DELETED = 23,
+        OBJECT_NOT_FOUND = 24,
+        DATAROOM_NOT_FOUND = 30,
+        USER_NOT_FOUND = 40,
+        INVALID_EMAIL = 41,
+        INVALID_MOBILE = 42,
+        LOGIN_FAILED = 50,
+        SESSION_NOT_VALID = 51,
+        DR_ACCESS_DENIED_NO_SMS_LOGIN = 53,
+        SMS_LOGIN_FAILED_INCORRECT_PIN = 54,
+        SMS_LOGIN_FAILED_TOO_MANY_RETRIES = 55,
+        SMS_LOGIN_FAILED_ACCOUNT_LOCKED = 56,
+        INVALID_TIME = 57,
+        FILE_NOT_FOUND = 59,
+        DATAROOMCENTER_NOT_FOUND = 60,
+        DATAROOM_DOES_NOT_SUPPORT_FUNCTION = 61,
+        UNKNOWN_ERROR = 99
+    }
+}

@@ -1,0 +1,8 @@
+namespace SendTo.Code.Enums
+{
+    public enum TransferMode
+    {
+        Upload = 1,
+        Download,
+    }
+}

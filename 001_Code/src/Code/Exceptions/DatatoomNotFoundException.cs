@@ -1,0 +1,7 @@
+namespace SendTo.Code.Exceptions
+{
+    public class DatatoomNotFoundException : SendToException
+    {
+        public DatatoomNotFoundException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SendTo.Code.Exceptions
+{
+    public class DestinationDMONotFoundException : SendToException
+    {
+        public DestinationDMONotFoundException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SendTo.Code.Exceptions
+{
+    public class NoServersConfiguredException : SendToException
+    {
+        public NoServersConfiguredException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SendTo.Code.Exceptions
+{
+    public class ServerCanNotConnectException : SendToException
+    {
+        public ServerCanNotConnectException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Xml;
+
+namespace SendTo
+{
+    public partial class SyncSettings
+    {
+        public Recent DataroomFolder;
+        public string LocalFolder;
+        public Code.Enums.SyncMethod Method;
+        public int Minutes;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
+        {
+            string strLocalFolder;
+            int intMinutes;
+            Code.Enums.SyncMethod method;
+            string system;
+            int objectId, dataroomID;
+
+            if(oSyncSettingsNode == null)
+                return null;
+
+            strLocalFolder = ((XmlNode) oSyncSettingsNode.SelectSingleNode("LocalFolder")).InnerText;
+            intMinutes = Convert.ToInt32( ((XmlNode) oSyncSettingsNode.SelectSingleNode("Minutes")).InnerText);
+            method = (Code.Enums.SyncMethod) Convert.ToInt32( ((XmlNode) oSyncSettingsNode.SelectSingleNode("SyncMethod")).InnerText);
+
+            XmlNode oRecentNode = oSyncSettingsNode.SelectSingleNode("Recent");
+            system = (string) ((XmlNode) oRecentNode.SelectSingleNode("System")).InnerText;
+            dataroomID = Convert.ToInt32( ((XmlNode) oRecentNode.SelectSingleNode("DataroomID")).InnerText);
+            objectId = Convert.ToInt32( ((XmlNode) oRecentNode.SelectSingleNode("ObjectID")).InnerText);
+
+            SyncSettings oSyncSettings = new SyncSettings(new Recent(system, objectId, dataroomID, true), strLocalFolder, method, intMinutes);
+
+            return oSyncSettings;
+        }
+
+
+        public XmlDocument XML
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                XmlDocument oXmlDocument = new XmlDocument();
+                XmlElement oSyncSettingsNode = (XmlElement) oXmlDocument.CreateElement("SyncSettings");
+                XmlNode oAppendNode = (XmlNode) oXmlDocument.AppendChild((XmlNode) oSyncSettingsNode);
+                var oRecent = oXmlDocument.ImportNode(DataroomFolder.XML.DocumentElement, true);
+                oAppendNode.AppendChild((XmlNode) oRecent);
+
+                XmlElement oLocalFolder = (XmlElement) oXmlDocument.CreateElement("LocalFolder");
+                oLocalFolder.InnerText = LocalFolder;
+                oAppendNode.AppendChild((XmlNode) oLocalFolder);
+
+                XmlElement oMinutes = oXmlDocument.CreateElement("Minutes");
+                oMinutes.InnerText = Minutes.ToString();
+                oAppendNode.AppendChild((XmlNode) oMinutes);
+
+                XmlElement oSyncMethod = (XmlElement) oXmlDocument.CreateElement("SyncMethod");
+                oSyncMethod.InnerText = ((int) Method).ToString();
+                oAppendNode.AppendChild((XmlNode) oSyncMethod);             
+
+                return oXmlDocument;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static bool AlwaysTrue() {
+            return true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static bool AlwaysFalse() {
+            return false;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object SelectNode(object node, object xpath) {
+            return ((System.Xml.XmlNode) node).SelectSingleNode( (string) xpath);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object GetInnerText(object node) {
+            return ((System.Xml.XmlNode) node).InnerText;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static int ToInt32(object value) {
+            return System.Convert.ToInt32( (string) value);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object CreateElement(object document, object name) {
+            return ((System.Xml.XmlDocument) document).CreateElement( (string) name);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object AppendChild(object parent, object child) {
+            return ((System.Xml.XmlNode) parent).AppendChild((System.Xml.XmlNode) child);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object GetRecentXml(object recent) {
+            return ((Recent) recent).XML;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object GetDocumentElement(object document) {
+            return ((System.Xml.XmlDocument) document).DocumentElement;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object ImportNode(object document, object node, bool deep) {
+            return ((System.Xml.XmlDocument) document).ImportNode((System.Xml.XmlNode) node, deep);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static void SetInnerText(object node, object text) {
+            ((System.Xml.XmlNode) node).InnerText = (string) text;
+        }
+    }
+}

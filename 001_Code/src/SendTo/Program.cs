@@ -1,0 +1,300 @@
+using EvdavexSTSharedLib.Code;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Runtime.CompilerServices;
+using System.ServiceModel;
+using Evdavex.Common;
+using EvdavexClientLibrary.EvdavexServices;
+using SendTo.Code.Delegates;
+using SendTo.Code.Helpers;
+using SendTo.Code.Cache;
+using SendTo.Code;
+using SendTo.Code.Queue;
+using SendTo.Br;
+using SendTo.Code.Enums;
+using SendTo.TraySettings;
+using SendTo.Tray;
+using Microsoft.Win32;
+using SendTo.Phila;
+using Evdavex;
+using Evdavex.Globalization;
+using SendTo.Properties;
+using System.Windows.Forms;
+
+namespace SendTo
+{
+    public static class Program
+    {
+        public static bool _hasUi = true;
+        public static bool _isTrayController = false;
+        public static bool _isLaunchedFromTrayController = false;
+        public static Server[] _servers = null;
+        public static Server _server = null;
+        public static TransferMode _transferMode = TransferMode.Upload;
+        public static Settings _settings = null;
+        public static Recent[] _recents = null;
+        public static ProcessJob[] _jobs = null;
+
+        public static ReportWriter _report;
+        public static ExitCode _exitCode = ExitCode.OK;
+        public static string _applicationName;
+        public static string _applicationVersion;
+        private static string hardwareKey;
+
+        public static string OS { [MethodImpl(MethodImplOptions.NoInlining)]get { return Environment.OSVersion.ToString(); } }
+
+        public static string HardwareKey
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (hardwareKey == null)
+                {
+                    NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
+
+                    for (int i = 0; i < interfaces.Length; i++)
+                    {
+                        NetworkInterface n = interfaces[i];
+                        if (n.OperationalStatus == OperationalStatus.Up)
+                        {
+                            string address = n.GetPhysicalAddress().ToString();
+                            if (!string.IsNullOrEmpty(address))
+                            {
+                                hardwareKey = address;
+                                break;
+                            }
+                        }
+                    }
+
+                    if (hardwareKey == null)
+                    {
+                        hardwareKey = Environment.MachineName;
+                    }
+                }
+
+                return hardwareKey;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ProcessJobsDMOCollection(Form window, Recent RecentAndTargetApp, string sReportPath, string[] asSendToRecipients, string sMailSubject, 
+            string sMailMessage, SendLinkType sendlinktype, int daysValidthenUpload, bool blnFreezeFiles)
+        {
+            SendMailJob mailJob = null;
+
+            if (asSendToRecipients != null && asSendToRecipients.Any() && !string.IsNullOrEmpty(sMailSubject)
+                && !string.IsNullOrWhiteSpace(sMailMessage) && daysValidthenUpload > 0)
+            {
+                mailJob = new SendMailJob(asSendToRecipients, sMailSubject, sMailMessage, sendlinktype, daysValidthenUpload);
+            }
+
+            if (asSendToRecipients != null && asSendToRecipients.Any())
+            {
+                List<string> list = new List<string>(_settings.RecentRecipients);
+                foreach (string recipient in asSendToRecipients)
+                {
+                    if (!list.Contains(recipient))
+                    {
+                        list.Insert(0, recipient);
+                    }
+                }
+
+                // Generate sorted list of recipient email addresses
+                if (list.Count > _settings.MaxRecipients)
+                {
+                    list.RemoveRange(_settings.MaxRecipients, list.Count - _settings.MaxRecipients);
+                }
+                list.Sort();
+                _settings.RecentRecipients = list.ToArray();
+            }
+
+            _server = RecentAndTargetApp.Server;
+            //Process Servers
+            int i;
+            for (i = 0; i < _jobs.Length; i++)
+            {
+                ProcessJob job = _jobs[i];
+                job.ServerDmoid = RecentAndTargetApp.ObjectID;
+                job.DataroomID = RecentAndTargetApp.DataroomID;
+                job.MailJob = mailJob;
+                job.FreezeUploadedDocuments = blnFreezeFiles;
+            }
+
+            _settings.ReportPath = sReportPath;
+        }
+
+        /// <summary>
+        /// Prepares the jobs for a simulated upload and shows its result.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ProcessJobsDmoSimulationCollection(Form window, Recent RecentDmo, string sReportPath)
+        {
+            if (RecentDmo == null)
+            {
+                return;
+            }
+
+            _server = RecentDmo.Server;
+            ProcessJob[] runJobArr = _jobs;
+            for (int runJobIndex = 0; runJobIndex < runJobArr.Length; runJobIndex++)
+            {
+                ProcessJob job = runJobArr[runJobIndex];
+                job.ServerDmoid = RecentDmo.ObjectID;
+                job.DataroomID = RecentDmo.DataroomID;
+                job.FreezeUploadedDocuments = false;
+            }
+
+            Util.CheckReportFile("UPLOAD (Simulate)");
+            _settings.ReportPath = sReportPath;
+            if (ProgressUI.InitSimulationWithUI())
+            {
+                return;
+            }
+
+            _report.Close();
+
+            if (Simulate.SimulationFailed)
+            {
+                MessageBox.Show(Translations.TranslationService.Instance.Translate("SendToSimulateFailed"), "Evdavex Send-To", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+
+            string displayMessage = Translations.TranslationService.Instance.Translate("SendToSimulateComplete").Replace("%NumberOfErrors%", Simulate.NumberOfErrors.ToString());
+            using (CompleteDialog completeDialog = new CompleteDialog())
+            {
+                if (!System.IO.File.Exists(_settings.ReportPath))
+                {
+                    completeDialog.linkOpenReportFile.Visible = false;
+                    completeDialog.Height = completeDialog.Height - completeDialog.linkOpenReportFile.Height;
+                }
+
+                completeDialog.pnlSimulationComplete.Visible = true;
+                completeDialog.lblSimulationComplete.Text = displayMessage;
+                completeDialog.ShowDialog();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void AddRecipientsToRecents(Recent recent, Action<IEnumerable<Recent>, Recent> logServerEventFunction)
+        {
+            List<Recent> recentList = new List<Recent>();
+            recentList.AddRange(_recents);
+            recentList.Add(recent);
+            _recents = recentList.ToArray();
+ 
+            _settings.UpdateRecentXML();
+            logServerEventFunction(_recents, recent);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void RemoveRecipientsFromRecents(Recent recent, Action<IEnumerable<Recent>, Recent> logServerEventFunction)
+        {
+            _recents = ControlActions.RemoveRecent(recent);
+            logServerEventFunction(_recents, null);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ReadURLsFromRegistry(Settings settings)
+        {
+            List<string> urls = new List<string>();
+
+            foreach (var view in EnumerateRegistryViews())
+            {
+                foreach (var hive in new List<RegistryHive>() { RegistryHive.LocalMachine, RegistryHive.CurrentUser })
+                {
+                    using (RegistryKey rkServer = RegistryKey.OpenBaseKey(hive, view).OpenSubKey(@"SOFTWARE\Evdavex\Evdavex Send To\PreConfig", false))
+                    {
+
+                        object oServers;
+                        string sServers;
+
+                        if (rkServer != null)
+                        {
+                            oServers = rkServer.GetValue("Servers");
+                        }
+                        else
+                        {
+                            oServers = null;
+                        }
+
+                        sServers = oServers != null ? oServers.ToString() : null;
+                        if (!string.IsNullOrEmpty(sServers))
+                        {
+                            urls.AddRange(sServers.Split(',').Select(s => s.Trim()).Where(url => !urls.Contains(url)));
+                        }
+                    }
+                }
+            }
+
+            foreach(string url in urls)
+            {
+                settings.AddServerIfNeccessary(url);
+            }
+        }
+
+        private static IEnumerable<RegistryView> EnumerateRegistryViews()
+        {
+            var registryViews = new List<RegistryView>();
+            registryViews.Add(RegistryView.Registry32);
+            if (Environment.Is64BitOperatingSystem)
+                registryViews.Add(RegistryView.Registry64);
+            return registryViews;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void UpdateProcessDialog(ProgressDialog progressDialog)
+        {
+            progressDialog.UpdateProgressDialog(Process.GetRunJobsInformation());
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void ReportSuccess(string sDuration)
+        {
+            string message = string.Empty;
+
+            if (_settings.Simulate)
+            {
+                message = Translations.TranslationService.Instance.Translate("SendToSimulateComplete").Replace("%NumberOfErrors%", Simulate.NumberOfErrors.ToString());
+            }
+            else
+            {
+                message = Translations.TranslationService.Instance.Translate("SendToComplete");
+                message = message.Replace("%ObjectsProcessed%", GlobalStatics.TotalObjectsProcessed.ToString(GlobalStatics.CiDefault));
+                message = message.Replace("%ObjectsOk%", GlobalStatics.TotalObjectsOk.ToString(GlobalStatics.CiDefault));
+                message = message.Replace("%ObjectsError%", GlobalStatics.TotalObjectsFailed.ToString(GlobalStatics.CiDefault));
+                message = message.Replace("%ProcessTime%", sDuration);
+            }
+
+            if (!_hasUi)
+            {
+                Console.WriteLine(message);
+                return;
+            }
+
+            using (var dialog = new CompleteDialog())
+            {
+                if (!System.IO.File.Exists(_settings.ReportPath))
+                {
+                    dialog.linkOpenReportFile.Visible = false;
+                    dialog.Height = dialog.Height - dialog.linkOpenReportFile.Height;
+                }
+
+                if (_settings.Simulate)
+                {
+                    dialog.pnlSimulationComplete.Visible = true;
+                    dialog.lblSimulationComplete.Text = message;
+                }
+                else
+                {
+                    dialog.pnlUploadComplete.Visible = true;
+                    dialog.lblUploadComplete.Text = message;
+                }
+
+                dialog.ShowDialog();
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace SendTo.Controls
+{
+    public partial class DescValueUnit : UserControl
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SendTo.Code.Exceptions
+{
+    public class ArgumentException : SendToException
+    {
+        public ArgumentException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,155 @@
+namespace SendTo
+{
+    /// <summary>
+    /// Summary description for ReflectedCRC32.
+    /// </summary>
+    public partial class ReflectedCRC32 : CRC32Base
+    {
+        private static System.Collections.Hashtable _tableCache = (System.Collections.Hashtable)SynchronizeTable(new System.Collections.Hashtable());
+
+        /// <summary>
+        /// Construct a CRC-32 hash algorithm using the default polynomial
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public ReflectedCRC32() : this(GetDefaultPolynomial())
+        {
+        }
+
+        /// <summary>
+        /// Construct a CRC-32 hash algorithm
+        /// </summary>
+        /// <param name="iPolynomial">The polynomial to use</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public ReflectedCRC32(uint iPolynomial) : this(iPolynomial, true)
+        {
+        }
+
+        /// <summary>
+        /// Builds a crc32 table given a polynomial
+        /// </summary>
+        /// <param name="iPolynomial">The polynomial to use</param>
+        /// <returns>A crc32 table filled with hash results</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected static uint[] BuildCRC32Table(uint iPolynomial)
+        {
+            var aCRC32Table = new uint[256];
+
+            for (var iIndex = 0u; iIndex < aCRC32Table.Length; iIndex++)
+            {
+                var iCRC = ReflectBits(iIndex, 8) << 24;
+
+                for (var n = 8; n > 0; n--)
+                {
+                    if ((iCRC & _topBit) == 0u)
+                    {
+                        iCRC <<= 1;
+                    }
+                    else
+                    {
+                        iCRC = iCRC << 1 ^ iPolynomial;
+                    }
+                }
+
+                aCRC32Table[iIndex] = ReflectBits(iCRC, 32);
+            }
+
+            return aCRC32Table;
+        }
+
+        /// <summary>
+        /// Reflects the input value over a defined range
+        /// </summary>
+        /// <param name="iValue">The input value</param>
+        /// <param name="iBits">The range</param>
+        /// <returns>The reflected value</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static uint Reflect(uint iValue, int iBits)
+        {
+            var iSource = iValue;
+
+            // Reverse the bit order
+            for (var i = 0; i < iBits; i++)
+            {
+                if ((iSource & 1u) == 0u)
+                {
+                    iValue &= ~(1u << iBits - 1 - i);
+                }
+                else
+                {
+                    iValue |= 1u << iBits - 1 - i;
+                }
+
+                iSource >>= 1;
+            }
+
+            return iValue;
+        }
+
+        /// <summary>
+        /// Returns the default polynomial
+        /// </summary>
+        /// <returns>The default CRC-32 polynomial</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static uint GetDefaultPolynomial()
+        {
+            return DefaultPolynomial;
+        }
+
+        /// <summary>
+        /// Reads the specified element from the given context
+        /// </summary>
+        /// <param name="oTable">The collection</param>
+        /// <param name="oKey">The key</param>
+        /// <returns>An object with the stored value from the collection</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object GetTableEntry(object oTable, object oKey)
+        {
+            return ((System.Collections.Hashtable)oTable)[oKey];
+        }
+
+        /// <summary>
+        /// Method that takes an element and sets it to the given value to the given context
+        /// </summary>
+        /// <param name="oTable">The collection</param>
+        /// <param name="oKey">The key</param>
+        /// <param name="oValue">The object to store in teh collection</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static void SetTableEntry(object oTable, object oKey, object oValue)
+        {
+            ((System.Collections.Hashtable)oTable)[oKey] = oValue;
+        }
+
+        /// <summary>
+        /// Initializes the input HashAlgorithm instance
+        /// </summary>
+        /// <param name="oAlgorithm">The input HashAlgorithm instance</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static void InitializeHash(object oAlgorithm)
+        {
+            ((System.Security.Cryptography.HashAlgorithm)oAlgorithm).Initialize();
+        }
+
+        /// <summary>
+        /// Reflects the input value over a defined range
+        /// </summary>
+        /// <param name="iValue">The input value</param>
+        /// <param name="iBits">The range</param>
+        /// <returns>The reflected value</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static uint ReflectBits(uint iValue, int iBits)
+        {
+            return Reflect(iValue, iBits);
+        }
+
+        /// <summary>
+        /// Returns a synchronized wrapper of the given Hashtable
+        /// </summary>
+        /// <param name="oTable">The Hashtable to wrap</param>
+        /// <returns>The synchronized Hashtable</returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static object SynchronizeTable(object oTable)
+        {
+            return System.Collections.Hashtable.Synchronized((System.Collections.Hashtable) oTable);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SendTo.Code.Enums
+{
+    public enum LogModule
+    {
+        Debug,
+        Error,
+        XFER
+    }
+}
