@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Xml;
 using System.Globalization;
 
@@ -7,6 +8,15 @@ namespace SendTo
 {
     public class Recent
     {
+        public Recent(string system, int objectId, int dataroomId, bool isRecent)
+        {
+            System = system;
+            FolderName = system.Split('/').Select(part => part.Trim()).LastOrDefault(part => part.Length > 0);
+            ObjectID = objectId;
+            DataroomID = dataroomId;
+            IsRecent = isRecent;
+        }
+
         public string System { get; private set; }
 
         public string FolderName { get; private set; }

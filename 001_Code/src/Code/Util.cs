@@ -385,7 +385,7 @@ namespace SendTo
 		{
 			try
 			{
-				Process.Start((String)oPath);
+				System.Diagnostics.Process.Start((String)oPath);
 			}
 			catch (Exception ex)
 			{
@@ -652,7 +652,7 @@ namespace SendTo
 		/// <returns>ID</returns>
 		public static int GetProcessID()
 		{
-			return Process.GetCurrentProcess().Id;
+			return System.Diagnostics.Process.GetCurrentProcess().Id;
 		}
 
 
@@ -663,7 +663,7 @@ namespace SendTo
 		public static bool IsShellParallelProcessRunning()
 		{
 			// skipping the first instance
-			if (Process.GetCurrentProcess().ProcessName.ToLower() == "sendtoshell")
+			if (System.Diagnostics.Process.GetCurrentProcess().ProcessName.ToLower() == "sendtoshell")
 			{
 				return false;
 			}
@@ -671,7 +671,7 @@ namespace SendTo
 
 			Int32 iProcessCount = 0;
 
-			foreach (Process oProcess in Process.GetProcesses())
+			foreach (System.Diagnostics.Process oProcess in System.Diagnostics.Process.GetProcesses())
 			{
 				if (oProcess.ProcessName.ToLower() == "sendtoshell")
 				{ 
@@ -965,7 +965,7 @@ namespace SendTo
 			}
 			try
 			{
-				_isConsoleApp = !String.IsNullOrEmpty(Console.Title);
+				_isConsoleApp = !Program._hasUi || !String.IsNullOrEmpty(Console.Title);
 			}
 			catch
 			{
@@ -1018,7 +1018,7 @@ namespace SendTo
 				return;
 			}
 
-			if (ex is ArgumentException)
+			if (ex is Code.Exceptions.ArgumentException)
 			{
 				Program._exitCode = ExitCode.ArgumentException;
 			}

@@ -1,25 +1,15 @@
-using EvdavexSTSharedLib.Code;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
-using System.ServiceModel;
-using Evdavex.Common;
-using EvdavexClientLibrary.EvdavexServices;
+using BrainloopClientLibrary.BrainloopServices;
 using SendTo.Code.Delegates;
-using SendTo.Code.Helpers;
 using SendTo.Code.Cache;
 using SendTo.Code;
-using SendTo.Code.Queue;
-using SendTo.Br;
 using SendTo.Code.Enums;
-using SendTo.TraySettings;
-using SendTo.Tray;
 using Microsoft.Win32;
-using SendTo.Phila;
-using Evdavex;
 using Evdavex.Globalization;
 using SendTo.Properties;
 using System.Windows.Forms;
@@ -77,6 +67,35 @@ namespace SendTo
 
                 return hardwareKey;
             }
+        }
+
+        /// <summary>
+        /// The start of SendTo.exe: Explorer's "Send To" (paths only), the tray (/tray, /traylaunch) and the installation (/i).
+        /// </summary>
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.ThreadException += Util.Application_ThreadException;
+
+            try
+            {
+                Bootstrapper.Run();
+                _settings = new Settings();
+                BrainloopClientLibrary.ServiceConnection.CertificatePinningStorage = _settings;
+                Util.OutputVersionInfoToLog();
+                ReadURLsFromRegistry(_settings);
+                _servers = _settings.GetServers().ToArray();
+                _recents = _settings.GetRecent();
+
+                ArgumentHandler.ProcessArguments(args);
+            }
+            catch (Exception ex)
+            {
+                Util.HandleException(ex);
+            }
+
+            Environment.Exit((int)_exitCode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,6 +7,18 @@ namespace SendTo
     /// </summary>
     public class SendMailJob
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SendMailJob"/> class.
+        /// </summary>
+        public SendMailJob(string[] recipients, string subject, string message, SendLinkType linkType, int maxLinkAge)
+        {
+            Recipients = recipients;
+            Subject = subject;
+            Message = message;
+            LinkType = linkType;
+            MaxLinkAge = maxLinkAge;
+        }
+
         #region Properties
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace SendTo {
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using BrainloopClientLibrary.BrainloopServices;
-    using BrainloopClientLibrary.Utility;
     using SendTo.Code;
     using SendTo.Code.Enums;
     using SendTo.Translations;
@@ -46,7 +45,7 @@ namespace SendTo {
 
                     if (!Program._server.IsConnected) {
                         var reason = Program._server.Login();
-                        if (reason != LoginFailureReasons.NoError) {
+                        if (reason != LoginFailureReasons.None) {
                             throw new Exception(TranslationService.Instance.Translate("couldNotConnect") + " : " + Program._server.URL);
                         }
                     }

@@ -6,12 +6,6 @@ using System.Collections.Generic;
 
 using System.IO;
 
-using Brainloop.Common;
-using Brainloop.Client;
-using Brainloop.Client.Contracts;
-using Brainloop.Client.Contracts.Services;
-using Brainloop.Contracts;
-using Brainloop.Globalization;
 
 using SendTo.Code;
 using SendTo.Code.Enums;

@@ -12,7 +12,6 @@ namespace SendTo
     using System.Threading;
     using System.Windows.Forms;
 
-    using EvdavexClientLibrary.EvdavexServices;
 
     using SendTo.Code;
     using SendTo.Code.Cache;

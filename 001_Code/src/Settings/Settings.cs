@@ -12,12 +12,10 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using System.Threading;
 using System.Xml;
-using Evdavex.Client.Tools.Helpers;
+using Brainloop.Client.Tools.Helpers;
 using Evdavex.CertificatePinning;
-using Evdavex.Common.Helpers;
 using Evdavex.Globalization;
 using SendTo.Code.Enums;
-using SendTo.Code.Helpers;
 using SendTo.Code.Interfaces;
 
 namespace SendTo

@@ -1,10 +1,10 @@
 using System;
+using static SendTo.ReportWriter;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using BrainloopClientLibrary.BrainloopServices;
-using ReportWriter;
 using SendTo.Code.Enums;
 using SendTo.Properties;
 
@@ -59,6 +59,58 @@ namespace SendTo
             ModifiedUTC = dtModifiedUTC;
 
             _CRC = crc;
+        }
+
+        public DMO(string sLocalPath)
+        {
+            _CRC_str = string.Empty;
+
+            CommonConstructor();
+
+            IsLocal = true;
+
+            sLocalPath = sLocalPath.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
+            Path = System.IO.Path.GetDirectoryName(sLocalPath) + System.IO.Path.DirectorySeparatorChar;
+            Name = System.IO.Path.GetFileName(sLocalPath);
+            IsNameValid = Util.IsValidFileName(Name);
+
+            if (Directory.Exists(sLocalPath))
+            {
+                DmoType = DmoType.Folder;
+                CreatedUTC = Directory.GetCreationTimeUtc(sLocalPath);
+                ModifiedUTC = Directory.GetLastWriteTimeUtc(sLocalPath);
+            }
+            else if (File.Exists(sLocalPath))
+            {
+                DmoType = DmoType.Document;
+                Size = new FileInfo(sLocalPath).Length;
+                CreatedUTC = File.GetCreationTimeUtc(sLocalPath);
+                ModifiedUTC = File.GetLastWriteTimeUtc(sLocalPath);
+            }
+            else
+            {
+                DmoType = DmoType.Unknown;
+            }
+        }
+
+        public DMO(TreeItem oItem)
+            : this(oItem.ID, oItem.Version, oItem.ParentID, (int)GetDMOType(oItem.ItemType), oItem.Name, oItem.DataroomID, oItem.Status,
+                oItem.Path, oItem.Created, oItem.Modified, DocumentFingerprint.Create(oItem.Fingerprint, out _))
+        {
+            ContentModifiedUTC = oItem.ContentModified;
+            Size = oItem.Size;
+            SecurityCategoryID = oItem.SecurityCategoryID;
+            Versioning = (VersioningType)oItem.Versioning;
+            MinLinkSecurity = oItem.MinLinkSecurity;
+            AllowExternalBrainmarkDownload = oItem.AllowExternalBrainmarkDownload;
+            AllowExternalOriginalDownload = oItem.AllowExternalOriginalDownload;
+        }
+
+        private void CommonConstructor()
+        {
+            _mChildren = null;
+            Versioning = VersioningType.Off;
+            MinLinkSecurity = SendLinkType.Unknown;
         }
 
         private DMO(DmoType dmoType, int iObjectID, int iDataroomID)

@@ -20,7 +20,7 @@ namespace SendTo
         {
             string[] Result = null;
             Result = Default;
-            xmlPath = "/brainloop" + xmlPath;
+            xmlPath = "/evdavex" + xmlPath;
             try
             {
                 XmlNodeList l_NodeList = document.SelectNodes(xmlPath);
@@ -43,7 +43,7 @@ namespace SendTo
         public static int GetInt(XmlDocument document, string xmlPath, int Default)
         {
             int Result = 0;
-            xmlPath = "/brainloop" + xmlPath;
+            xmlPath = "/evdavex" + xmlPath;
             Result = Default;
             try
             {
@@ -62,7 +62,7 @@ namespace SendTo
         public static double GetDouble(XmlDocument document, string xmlPath, double Default)
         {
             double Result = 0;
-            xmlPath = "/brainloop" + xmlPath;
+            xmlPath = "/evdavex" + xmlPath;
             Result = Default;
             try
             {
@@ -79,10 +79,16 @@ namespace SendTo
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetString(XmlDocument document, string xmlPath)
+        {
+            return GetString(document, xmlPath, null);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetString(XmlDocument document, string xmlPath, string Default)
         {
             string Result = null;
-            xmlPath = "/brainloop" + xmlPath;
+            xmlPath = "/evdavex" + xmlPath;
             Result = Default;
             try
             {
@@ -101,7 +107,7 @@ namespace SendTo
         public static bool GetBool(XmlDocument document, string xmlPath, bool Default)
         {
             bool Result = false;
-            xmlPath = "/brainloop" + xmlPath;
+            xmlPath = "/evdavex" + xmlPath;
             Result = Default;
             try
             {

@@ -50,7 +50,7 @@ namespace SendToShell
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
                 SendTo.Program._settings = new Settings();
-                EvdavexClientLibrary.ServiceConnection.CertificatePinningStorage = (Evdavex.CertificatePinning.ITrustedPublicKeyStorageService)SendTo.Program._settings;
+                BrainloopClientLibrary.ServiceConnection.CertificatePinningStorage = (Evdavex.CertificatePinning.ITrustedPublicKeyStorageService)SendTo.Program._settings;
                 Util.OutputVersionInfoToLog();
 
                 //// Process arguments.
@@ -66,7 +66,7 @@ namespace SendToShell
 
                 if (SendTo.Program._jobs == null || SendTo.Program._jobs.Length == 0)
                 {
-                    Util.ToLog("Program.Main() No Jobs pending.  Exiting.", LogModule.Exe);
+                    Util.ToLog("Program.Main() No Jobs pending.  Exiting.", LogModule.Debug);
                     Environment.Exit(0);
                     return;
                 }
@@ -78,7 +78,7 @@ namespace SendToShell
 
                 ////  Have args, run.
                 DateTime start = DateTime.Now;
-                string jobType = (SendTo.Program._transferMode == TransferMode.UPLOAD) ? "UPLOAD" : "DOWNLOAD";
+                string jobType = (SendTo.Program._transferMode == TransferMode.Upload) ? "UPLOAD" : "DOWNLOAD";
                 if (SendTo.Program._settings.Simulate)
                 {
                     jobType += " (Simulate)";
@@ -99,9 +99,9 @@ namespace SendToShell
                 SendTo.Program._report.Close();
                 SendTo.Program.ReportSuccess(timeSpan);
 
-                if (SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed > 0)
+                if (SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed > 0 && SendTo.Program._exitCode == ExitCode.OK)
                 {
-                    SendTo.Program._exitCode = ExitCode.NON_ZERO_FINAL_STATE_SEND_RECEIVE;
+                    SendTo.Program._exitCode = ExitCode.OKWithErrors;
                 }
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace SendToShell
 
             try
             {
-                Util.ToLog(string.Concat("Program.Main() Application exiting with code [ ", (int)SendTo.Program._exitCode, " ]"), LogModule.Exe);
+                Util.ToLog(string.Concat("Program.Main() Application exiting with code [ ", (int)SendTo.Program._exitCode, " ]"), LogModule.Debug);
             }
             catch
             {
@@ -129,7 +129,7 @@ namespace SendToShell
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             object exception = (e != null) ? e.ExceptionObject : null;
-            Util.ToLog("CurrentDomain_UnhandledException(): " + exception, LogModule.Exception);
+            Util.ToLog("CurrentDomain_UnhandledException(): " + exception, LogModule.Error);
             Console.WriteLine("Unhandled exception: {0}", exception);
             Environment.Exit(1);
         }

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
-using SendTo.Code.BL;
-using EvdavexClientLibrary.EvdavexServices;
+using BrainloopClientLibrary.BrainloopServices;
 
 namespace SendTo.Code.Delegates
 {

@@ -10,6 +10,14 @@ namespace SendTo
         public Code.Enums.SyncMethod Method;
         public int Minutes;
 
+        public SyncSettings(Recent dataroomFolder, string localFolder, Code.Enums.SyncMethod method, int minutes)
+        {
+            DataroomFolder = dataroomFolder;
+            LocalFolder = localFolder;
+            Method = method;
+            Minutes = minutes;
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
         {

@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using EvdavexClientLibrary.Extensions;
+using BrainloopClientLibrary.Extensions;
 
 
 internal class ClientHeaderFactory : SessionHeaderFactory

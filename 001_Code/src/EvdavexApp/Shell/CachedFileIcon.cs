@@ -58,6 +58,13 @@ namespace SendTo
 		{
 		}
 
+		public CachedFileIcon(string fileName, ShGetFileInfoConstants flags)
+		{
+			FileName = fileName;
+			Flags = flags;
+			GetInfo();
+		}
+
 		#endregion Constructors
 
 		#region Public properties

@@ -1,4 +1,4 @@
-using EvdavexClientLibrary.EvdavexServices;
+using BrainloopClientLibrary.BrainloopServices;
 
 namespace SendTo.Controls
 {

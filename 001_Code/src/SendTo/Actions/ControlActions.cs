@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Brainloop.Client.Tools.Helpers;
-using Brainloop.Contracts.DataModel;
-using SendTo.Client;
 using SendTo.Code.Enums;
 
 namespace SendTo

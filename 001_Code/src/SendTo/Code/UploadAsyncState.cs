@@ -1,10 +1,19 @@
 using System;
-using Brainloop.Contracts.DataModel;
 
 namespace SendTo
 {
     public class UploadAsyncState
     {
+        public UploadAsyncState(ReportWriter.ReportEntry reportEntry, ProcessJob job, DMO localChild, bool existsOnServer)
+        {
+            ReportEntry = reportEntry;
+            Job = job;
+            LocalChild = localChild;
+            IsNew = !existsOnServer;
+            Guid = Guid.NewGuid();
+            StartTime = DateTime.Now;
+        }
+
         public DMO LocalChild { get; private set; }
         public DMO ServerDMO { get; set; }
         public bool IsNew { get; set; }

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Security;
 using System.Xml;
-using Evdavex.Client.Tools.Helpers;
+using Brainloop.Client.Tools.Helpers;
 
 namespace SendTo
 {

@@ -4,12 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using SendTo.Translations;
 using SendTo.Code.Interfaces;
-using SendTo.Code.Tools;
-using Brainloop.Contracts.ServiceManagement;
 using SendTo.Code.Cache;
 using SendTo.Code.Enums;
 using SendTo.Code.Exceptions;
-using SendTo.Code.Helpers;
 
 namespace SendTo
 {
@@ -219,10 +216,11 @@ namespace SendTo
             if (ServerDMO == null)
                 throw new DestinationDMONotFoundException(TranslationService.Instance.Translate("CouldNotFindDestination"));
 
+            //Set to false if the subtree of the serverside folder must not be loaded
+            bool bLoadSubTree = true;
+
             if (populateChildren)
             {
-                //Set to false if the subtree of the serverside folder must not be loaded
-                bool bLoadSubTree = true;
 
                 if (Program._transferMode == TransferMode.Upload)
                 {
@@ -256,8 +254,9 @@ namespace SendTo
                 }
             }
 
-            //--Set DMO in cache
-            GlobalStatics.DMOCache[ServerDMO.ID] = ServerDMO;
+            //--Set DMO in cache, unless it holds only the uploaded document
+            if (bLoadSubTree)
+                GlobalStatics.DMOCache[ServerDMO.ID] = ServerDMO;
             _serverDmoRetrieved = true;
         }
     }

@@ -1,11 +1,8 @@
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Threading;
-using Brainloop.Common.Exceptions;
 using SendTo.Code.Enums;
 using SendTo.Code.Exceptions;
-using SendTo.Code.Helpers;
-using SendTo.Code.Tools;
 using SendTo.Properties;
 using SendTo.Translations;
 

@@ -25,6 +25,27 @@ namespace SendTo
         }
 
         /// <summary>
+        /// Construct a CRC-32 hash algorithm
+        /// </summary>
+        /// <param name="iPolynomial">The polynomial to use</param>
+        /// <param name="bCacheTable">Whether to keep the table for other instances</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public CRC32(uint iPolynomial, bool bCacheTable)
+        {
+            _crc32Table = (uint[])GetTableEntry(_tableCache, iPolynomial);
+            if (_crc32Table == null)
+            {
+                _crc32Table = (uint[])CreateTable(iPolynomial);
+                if (bCacheTable)
+                {
+                    SetTableEntry(_tableCache, iPolynomial, _crc32Table);
+                }
+            }
+
+            InitializeHash(this);
+        }
+
+        /// <summary>
         /// Builds a crc32 table given a polynomial
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>

@@ -8,6 +8,14 @@ namespace SendTo
         private static readonly int[] _weights;
 
         /// <summary>
+        /// Sets the weights of the check sum
+        /// </summary>
+        static DocumentFingerprint()
+        {
+            _weights = new[] { 7, 3, 1 };
+        }
+
+        /// <summary>
         /// Create the document fingerprint given the information
         /// </summary>
         /// <param name="oFileInfo">The file from which to create the document fingerprint</param>

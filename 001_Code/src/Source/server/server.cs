@@ -19,7 +19,6 @@ namespace SendTo
     using SendTo.Code.Cache;
     using SendTo.Code.Enums;
     using SendTo.Code.Services;
-    using Brainloop.Client.Tools;
     using Brainloop.Client.Tools.Helpers;
     using SendTo.Code.Exceptions;
 
@@ -64,6 +63,56 @@ namespace SendTo
 
         private BrainloopClientLibrary.ServiceClient cClient;
         #endregion Variables
+
+        #region Constructors
+
+        /// <summary>
+        /// Creates a server that logs in with the Windows account.
+        /// </summary>
+        public Server(string sURL, bool enableCertificatePinning)
+            : this(sURL, LoginMethods.WindowsLogin, enableCertificatePinning)
+        {
+        }
+
+        /// <summary>
+        /// Creates a server that logs in with a certificate.
+        /// </summary>
+        public Server(string sURL, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, bool enableCertificatePinning)
+            : this(sURL, LoginMethods.Certificate, enableCertificatePinning)
+        {
+            this.Certificate = certificate;
+        }
+
+        /// <summary>
+        /// Creates a server that logs in through SAML.
+        /// </summary>
+        public Server(string sURL, string samlUsername, bool enableCertificatePinning)
+            : this(sURL, LoginMethods.SAML, enableCertificatePinning)
+        {
+            this.SamlUsername = samlUsername;
+        }
+
+        /// <summary>
+        /// Creates a server that logs in with user name and password; a given password is remembered.
+        /// </summary>
+        public Server(string sURL, string sUserLogin, System.Security.SecureString password, bool enableCertificatePinning)
+            : this(sURL, LoginMethods.UsernamePassword, enableCertificatePinning)
+        {
+            this.UserLogin = sUserLogin;
+            this.Password = password;
+            this.RememberPassword = password != null;
+        }
+
+        private Server(string sURL, LoginMethods loginMethod, bool enableCertificatePinning)
+        {
+            this.m_sURL = sURL;
+            this.LoginMethod = loginMethod;
+            this.EnableCertificatePinning = enableCertificatePinning;
+            this.m_aHosts = new Host[0];
+            this.m_aDatarooms = new Dataroom[0];
+        }
+
+        #endregion Constructors
 
         #region Properties
 

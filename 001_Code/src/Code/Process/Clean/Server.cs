@@ -1,5 +1,5 @@
 using System;
-using ReportWriter;
+using static SendTo.ReportWriter;
 using SendTo.Code.Enums;
 
 namespace SendTo.Code.Process.Clean

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Globalization;
-using SendTo.Code.Constants;
-using SendTo.Code.Helper;
 
 namespace SendTo.Code.Cache
 {

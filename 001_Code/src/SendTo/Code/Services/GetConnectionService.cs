@@ -2,17 +2,13 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Forms;
-using Evdavex.Client.Tools.Helpers;
-using EvdavexClientLibrary;
-using SendTo.Code.Helper;
-using SendTo.Code.Constants;
-using SendTo.Code.Diagnostic;
+using Brainloop.Client.Tools.Helpers;
+using BrainloopClientLibrary;
 using System.Collections.Generic;
 using SendTo.Code.Forms;
 using SendTo.Code.Process;
 using System.Threading;
 using System.Security;
-using Evdavex.Common;
 
 namespace SendTo.Code.Services
 {

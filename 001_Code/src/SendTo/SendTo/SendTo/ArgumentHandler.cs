@@ -4,6 +4,7 @@ using SendTo.Translations;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Security;
 
 namespace SendTo
@@ -36,6 +37,135 @@ namespace SendTo
             "/r",
             "/get"
         };
+
+        /// <summary>
+        /// Reads the command line: the server, the jobs (one per local path) and the options of the run.
+        /// </summary>
+        public static void ProcessArguments(string[] args)
+        {
+            string[] valueSwitches = { "/s", "/u", "/p", "/certissuer", "/certname", "/certserial", "/l", "/o", "/d", "/dn", "/t", "/m", "/r", "/traylaunch" };
+            var localPaths = new List<string>();
+            var options = new Dictionary<string, string>();
+
+            try
+            {
+                for (int i = 0; i < args.Length; i++)
+                {
+                    string argument = args[i].ToLower();
+                    if (!ValidSwitches.Contains(argument))
+                    {
+                        if (argument.StartsWith("/") && !File.Exists(args[i]) && !Directory.Exists(args[i]))
+                        {
+                            throw new Code.Exceptions.ArgumentException("Unknown switch [ " + args[i] + " ]");
+                        }
+
+                        localPaths.Add(HandleLocalPath(args[i]));
+                        continue;
+                    }
+
+                    string value = null;
+                    if (Array.IndexOf(valueSwitches, argument) >= 0)
+                    {
+                        if (i + 1 >= args.Length || ValidSwitches.Contains(args[i + 1].ToLower()))
+                        {
+                            throw new Code.Exceptions.ArgumentException("Missing value for [ " + args[i] + " ]");
+                        }
+
+                        value = args[++i];
+                    }
+
+                    switch (argument)
+                    {
+                        case "/help":
+                        case "/?":
+                            if (Util.IsConsoleApp())
+                            {
+                                OutputUsage();
+                            }
+
+                            throw new HandledException(string.Empty, HandledExceptionType.ShowHelp);
+                        case "/l":
+                            localPaths.Add(HandleLocalPath(value));
+                            break;
+                        case "/m":
+                            Program._transferMode = HandleMode(value.ToLower());
+                            break;
+                        case "/get":
+                            Program._transferMode = TransferMode.Download;
+                            break;
+                        case "/r":
+                            Program._settings.ReportPath = value;
+                            break;
+                        case "/ignoreroot":
+                            Program._settings.IgnoreRoot = true;
+                            break;
+                        case "/move":
+                            Program._settings.Move = true;
+                            break;
+                        case "/simulate":
+                            Program._settings.Simulate = true;
+                            break;
+                        case "/tray":
+                            Program._isTrayController = true;
+                            break;
+                        case "/traylaunch":
+                            ProcessArgumentXmlFile(new ArgumentXmlFile(value), localPaths, options);
+                            break;
+                        default:
+                            options[argument] = value;
+                            break;
+                    }
+                }
+
+                if (options.ContainsKey("/s"))
+                {
+                    Program._server = CreateServer(args);
+                }
+            }
+            catch (HandledException ex) when (ex.HandledExceptionType != HandledExceptionType.ShowHelp)
+            {
+                throw new Code.Exceptions.ArgumentException(string.IsNullOrEmpty(ex.Message) ? "Invalid arguments" : ex.Message);
+            }
+
+            string option;
+            var jobs = new List<ProcessJob>();
+            foreach (string localPath in localPaths)
+            {
+                var job = new ProcessJob { LocalPath = localPath };
+                job.ServerDmoid = options.TryGetValue("/o", out option) ? Convert.ToInt32(option) : job.ServerDmoid;
+                job.DataroomID = options.TryGetValue("/d", out option) ? Convert.ToInt32(option) : job.DataroomID;
+                job.DataroomName = options.TryGetValue("/dn", out option) ? option : job.DataroomName;
+                job.TargetPath = options.TryGetValue("/t", out option) ? option : job.TargetPath;
+                jobs.Add(job);
+            }
+
+            Program._jobs = jobs.ToArray();
+        }
+
+        /// <summary>
+        /// Takes the server, the jobs and the options of a job file (see TrayControllerLauncher).
+        /// </summary>
+        private static void ProcessArgumentXmlFile(ArgumentXmlFile argumentXmlFile, List<string> localPaths, Dictionary<string, string> options)
+        {
+            Program._isLaunchedFromTrayController = argumentXmlFile.LaunchedFromTrayController;
+            Program._hasUi = argumentXmlFile.HasUI;
+            Program._transferMode = argumentXmlFile.TransferMode;
+            Program._settings.ExcludePatterns = argumentXmlFile.ExclusionFilter;
+            Program._settings.IgnoreRoot = argumentXmlFile.IgnoreRoot;
+            Program._settings.Move = argumentXmlFile.Move;
+            Program._settings.Simulate = argumentXmlFile.Simulation;
+            if (argumentXmlFile.ReportPath != Program._settings.ReportPath)
+            {
+                Program._settings.ReportPath = argumentXmlFile.ReportPath;
+            }
+
+            localPaths.AddRange(argumentXmlFile.LocalPath.Select(HandleLocalPath));
+            options["/o"] = argumentXmlFile.TargetObjectID.ToString();
+            options["/d"] = argumentXmlFile.DataroomID.ToString();
+            options["/dn"] = argumentXmlFile.DataroomName;
+            options["/t"] = argumentXmlFile.TargetObjectPath;
+            Program._server = CreateServer(argumentXmlFile);
+        }
 
         private static TransferMode HandleMode(string argument)
         {

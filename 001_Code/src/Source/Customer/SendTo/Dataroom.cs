@@ -27,6 +27,15 @@ namespace SendTo
             SMSLoginPolicy = (TokenType)iSMSLoginPolicy;
         }
 
+        public Dataroom(DataroomItem oDataroom)
+            : this(oDataroom.ID, oDataroom.Name, oDataroom.SMSLoginPolicy)
+        {
+            HostID = oDataroom.DRCID;
+            RootFolderID = oDataroom.RootFolderID;
+            _urlLogo = oDataroom.LogoUrl;
+            _urlStylesheet = oDataroom.StylesheetUrl;
+        }
+
         public override string ToString()
         {
             string result = "";

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using Evdavex.Client.Tools.Helpers;
+using Brainloop.Client.Tools.Helpers;
 
 using SendTo.Translations;
 

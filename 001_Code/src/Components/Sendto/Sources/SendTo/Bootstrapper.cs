@@ -1,6 +1,6 @@
 namespace SendTo
 {
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition.Hosting;

@@ -1,6 +1,4 @@
 using System.Diagnostics;
-using SendTo.Code.Constants;
-using SendTo.Code.Diagnostic;
 
 namespace SendTo.Code.Process.Clean
 {

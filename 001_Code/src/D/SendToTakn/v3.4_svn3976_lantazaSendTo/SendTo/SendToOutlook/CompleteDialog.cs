@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Brainloop.Globalization;
-using Brainloop.WorkBox;
-using SendTo.Interfaces;
 using System.Resources;
 
 namespace SendTo
