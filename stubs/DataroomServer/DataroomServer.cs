@@ -461,7 +461,8 @@ namespace DataroomServer
             string[] parts = relative.Split('/');
             string parent = string.Join("/", parts.Take(parts.Length - 1));
             XmlElement item = Meta(relative);
-            var modified = DateTime.SpecifyKind(isFolder ? Directory.GetLastWriteTimeUtc(full) : File.GetLastWriteTimeUtc(full), DateTimeKind.Unspecified);
+            var written = isFolder ? Directory.GetLastWriteTimeUtc(full) : File.GetLastWriteTimeUtc(full);
+            var modified = new DateTime(written.Ticks - (written.Ticks % TimeSpan.TicksPerSecond), DateTimeKind.Unspecified);
             var result = new TreeItem
             {
                 ID = int.Parse(item.GetAttribute("id")),

@@ -238,6 +238,7 @@ namespace SendTo
                     }
 
                     jobs = processJobList.ToArray();
+                    Program._jobs = jobs;
                     logDebug = LogModule.Debug;
                     Util.ToLog("Process.RunJobs() Ignore Root now got [ " + jobs.Length + " ] jobs", logDebug);
                 }

@@ -69,7 +69,7 @@ namespace SendTo
 
             IsLocal = true;
 
-            sLocalPath = sLocalPath.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
+            sLocalPath = System.IO.Path.GetFullPath(sLocalPath).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
             Path = System.IO.Path.GetDirectoryName(sLocalPath) + System.IO.Path.DirectorySeparatorChar;
             Name = System.IO.Path.GetFileName(sLocalPath);
             IsNameValid = Util.IsValidFileName(Name);

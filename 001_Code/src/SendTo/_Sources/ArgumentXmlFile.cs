@@ -29,7 +29,7 @@ namespace SendTo
 		{
 			get
 			{
-				var encryptedPassword = XmlHelpers.GetString(mXmlDoc, "option/EncryptedPassword", null);
+				var encryptedPassword = XmlHelpers.GetString(mXmlDoc, "/option/EncryptedPassword", null);
 				if (encryptedPassword == null)
 				{
 					// if no encrypted password was found, try to get the old plaintext password and save it encrypted

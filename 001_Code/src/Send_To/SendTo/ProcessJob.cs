@@ -132,7 +132,7 @@ namespace SendTo
 			//some processes doesn't allow to have a dataroom object (e.g. transfer to QES)
 			if (ServerDmoid!=0)
 			{
-				result = Program._server.GetDMO(ServerDmoid).DataroomID;
+				result = Program._server.GetDMO(ServerDmoid)?.DataroomID ?? 0;
 			}		
 			else if (TargetPath!=null)
 			{
