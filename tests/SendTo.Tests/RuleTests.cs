@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using Brainloop.Client.Tools.Helpers;
+using SendTo.Code.Enums;
+using Xunit;
+
+namespace SendTo.Tests
+{
+    /// <summary>
+    /// The rules the jobs rest on, run inside the test process with the settings of a home of the tests' own.
+    /// </summary>
+    public class RuleTests
+    {
+        public RuleTests()
+        {
+            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
+            Program._settings = new Settings();
+            Program._server = null;
+            Program._transferMode = TransferMode.Upload;
+        }
+
+        [Fact]
+        public void ArgumentsBecomeServerJobsAndOptions()
+        {
+            string file = Path.GetTempFileName();
+            string folder = Path.GetDirectoryName(file);
+
+            ArgumentHandler.ProcessArguments(new[] { "/s", "https://Example.com", "/u", "Bob", "/p", "pw", "/l", file, "/l", folder, "/o", "12", "/d", "3", "/m", "down", "/ignoreroot", "/move", "/simulate" });
+
+            Assert.Equal("example.com", Program._server.URLWithoutProtocol);
+            Assert.Equal("bob", Program._server.UserLogin);
+            Assert.Equal(LoginMethods.UsernamePassword, Program._server.LoginMethod);
+            Assert.Equal(new[] { file, folder }, Program._jobs.Select(j => j.LocalPath));
+            Assert.All(Program._jobs, j => Assert.Equal(12, j.ServerDmoid));
+            Assert.All(Program._jobs, j => Assert.Equal(3, j.DataroomID));
+            Assert.Equal(TransferMode.Download, Program._transferMode);
+            Assert.True(Program._settings.IgnoreRoot && Program._settings.Move && Program._settings.Simulate);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void SwitchInPlaceOfAValueIsAMissingValue()
+        {
+            Assert.Throws<Code.Exceptions.ArgumentException>(() => ArgumentHandler.ProcessArguments(new[] { "/s", "/u", "bob" }));
+        }
+
+        [Theory]
+        [InlineData("report.pdf", true)]
+        [InlineData("a#b.txt", false)]
+        [InlineData("..", false)]
+        [InlineData(".hidden", false)]
+        [InlineData("name.", false)]
+        [InlineData("trailing ", false)]
+        [InlineData("", false)]
+        public void FileNamesFollowTheServerRules(string name, bool valid)
+        {
+            Assert.Equal(valid, Util.IsValidFileName(name));
+        }
+
+        [Fact]
+        public void LongFileNamesAreInvalid()
+        {
+            Assert.False(Util.IsValidFileName(new string('a', 256)));
+        }
+
+        [Fact]
+        public void ChangesAreFoundByTimeAndAtEqualTimesByFingerprint()
+        {
+            using (var standIn = new StandIn())
+            {
+                File.WriteAllText(Path.Combine(standIn.Data, "DR", "doc.txt"), "server");
+                var server = new Server(standIn.Url, "alice", SecurityUtil.GetSecureString("secret"), false);
+                Assert.Equal(LoginFailureReasons.None, server.Login());
+                Program._server = server;
+                DMO serverDoc = server.GetDMO("/DR/doc.txt");
+
+                string local = standIn.LocalFile("doc.txt", "server");
+                File.SetLastWriteTimeUtc(local, serverDoc.ModifiedUTC.AddMinutes(-1));
+                Assert.False(DMO.HasChanged(server, new DMO(local), serverDoc));
+                Assert.True(DMO.HasChanged(server, serverDoc, new DMO(local)));
+
+                File.SetLastWriteTimeUtc(local, serverDoc.ModifiedUTC);
+                Assert.False(DMO.HasChanged(server, serverDoc, new DMO(local)));
+                File.WriteAllText(local, "local!");
+                File.SetLastWriteTimeUtc(local, serverDoc.ModifiedUTC);
+                Assert.True(DMO.HasChanged(server, serverDoc, new DMO(local)));
+            }
+        }
+    }
+}
