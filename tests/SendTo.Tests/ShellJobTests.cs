@@ -196,6 +196,7 @@ namespace SendTo.Tests
         [InlineData("/s {url} /u alice /p secret /l {local} /dn DR /o 999", 5, "destination could not be found")]
         [InlineData("/s {url} /u alice /p secret /l {local} /dn Nowhere /o 999", 4, "dataroom could not be found")]
         [InlineData("/s {url} /u alice /p secret /l {local} /t /Locked", 6, "1 failed")]
+        [InlineData("/s {url} /winlogin /l {local} /t /DR", 7, "Could not connect")]
         public void MistakesAreRefusedWithMessageAndExitCode(string arguments, int exitCode, string message)
         {
             using (var standIn = new StandIn())

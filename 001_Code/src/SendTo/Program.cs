@@ -89,6 +89,11 @@ namespace SendTo
                 _recents = _settings.GetRecent();
 
                 ArgumentHandler.ProcessArguments(args);
+
+                if (_jobs != null && _jobs.Length > 0 && (_server != null || ShowSelectionDialog()))
+                {
+                    RunJobsWithProgressDialog();
+                }
             }
             catch (Exception ex)
             {
@@ -96,6 +101,55 @@ namespace SendTo
             }
 
             Environment.Exit((int)_exitCode);
+        }
+
+        /// <summary>
+        /// Shows the upload dialog for the jobs; its events go to the handlers below.
+        /// </summary>
+        /// <returns>True if the user started the upload.</returns>
+        private static bool ShowSelectionDialog()
+        {
+            using (var dialog = new SelectionDialogUpload(() => _servers.Length == 0, _recents, _settings.ReportPath, _settings.SendToTempFolder, true, _jobs[0].IsBrainmarkAble, Path.GetFileName(_jobs[0].LocalPath)))
+            {
+                dialog.StartJob += ProcessJobsDMOCollection;
+                dialog.StartSimulation += ProcessJobsDmoSimulationCollection;
+                dialog.AddRecent += AddRecipientsToRecents;
+                dialog.RemoveRecent += RemoveRecipientsFromRecents;
+                dialog.ClearJobs += () => _jobs = null;
+                dialog.ShowHelp += () => Util.OpenPath(_settings.HelpURL);
+                return dialog.ShowDialog() == DialogResult.OK;
+            }
+        }
+
+        /// <summary>
+        /// Runs the jobs on a worker while the progress dialog shows how far they are; Cancel stops after the current job.
+        /// </summary>
+        private static void RunJobsWithProgressDialog()
+        {
+            Util.CheckReportFile(_transferMode == TransferMode.Download ? "DOWNLOAD" : "UPLOAD");
+            DateTime start = DateTime.Now;
+            bool canceled = false;
+            var progressDialog = new ProgressDialog(Translations.TranslationService.Instance.Translate, Util.ToLog, _transferMode);
+            Action update = () => UpdateProcessDialog(progressDialog);
+            var worker = new System.Threading.Thread(() => Process.RunJobs(_jobs, () => canceled));
+            Process.CurrentDMOChanged += update;
+            Process.AllJobsProcessed += progressDialog.CloseDialog;
+            progressDialog.Shown += (sender, e) => worker.Start();
+            progressDialog.FormClosing += (sender, e) =>
+            {
+                if (progressDialog.DialogResult != DialogResult.OK)
+                {
+                    canceled = true;
+                    progressDialog.SetCanceledByUser();
+                }
+            };
+            progressDialog.ShowDialog();
+            worker.Join();
+            Process.CurrentDMOChanged -= update;
+            Process.AllJobsProcessed -= progressDialog.CloseDialog;
+
+            _report.Close();
+            ReportSuccess(Util.GetTimeSpanAsString(DateTime.Now - start, false));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

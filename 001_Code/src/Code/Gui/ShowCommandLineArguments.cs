@@ -16,6 +16,7 @@ namespace SendTo
             Controls.Add(text);
             Controls.Add(btnOK);
             AcceptButton = btnOK;
+            ActiveControl = btnOK;
             ClientSize = new Size(640, 480);
             StartPosition = FormStartPosition.CenterScreen;
             Text = "Evdavex Send To";

@@ -11,6 +11,7 @@ namespace SendTo
     public class SimulationProgress : Form
     {
         private bool _isCanceledByUser;
+        private bool _closeOnShown;
 
         public SimulationProgress()
         {
@@ -23,6 +24,13 @@ namespace SendTo
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             this.SetTitle("Simulate");
+            Shown += (sender, e) =>
+            {
+                if (_closeOnShown)
+                {
+                    CloseDialog();
+                }
+            };
         }
 
         public void SetCanceledByUser()
@@ -36,6 +44,12 @@ namespace SendTo
         public void CloseDialog()
         {
             if (_isCanceledByUser) return;
+
+            if (!IsHandleCreated)
+            {
+                _closeOnShown = true;
+                return;
+            }
 
             if (InvokeRequired)
             {
