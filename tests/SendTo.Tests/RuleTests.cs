@@ -58,6 +58,17 @@ namespace SendTo.Tests
             Assert.Equal(valid, Util.IsValidFileName(name));
         }
 
+        [Theory]
+        [InlineData("bob@example.com; Carol <carol@example.org>", true)]
+        [InlineData("bob@example", false)]
+        [InlineData("bob@example.com, not an address", false)]
+        [InlineData(";", false)]
+        public void RecipientListsAreCheckedAddressByAddress(string recipients, bool valid)
+        {
+            string[] parsed;
+            Assert.Equal(valid, Util.AreEmailAddressesValid(out parsed, recipients));
+        }
+
         [Fact]
         public void LongFileNamesAreInvalid()
         {

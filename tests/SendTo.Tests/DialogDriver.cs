@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace SendTo.Tests
+{
+    /// <summary>
+    /// Answers the dialogs that open on the test's thread, as a user would: each visible form is handed to the
+    /// answer until it returns true; after two minutes every form is closed, so that a test fails instead of hanging.
+    /// Needs a display (the tests run under xvfb-run).
+    /// </summary>
+    public sealed class DialogDriver : IDisposable
+    {
+        private readonly Timer timer = new Timer { Interval = 150 };
+        private readonly HashSet<Form> answered = new HashSet<Form>();
+
+        public DialogDriver(Func<Form, bool> answer)
+        {
+            DateTime deadline = DateTime.Now.AddMinutes(2);
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToList())
+                {
+                    if (DateTime.Now > deadline)
+                    {
+                        form.Close();
+                    }
+                    else if (answer(form))
+                    {
+                        answered.Add(form);
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        public static T Control<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+        }
+
+        public static object Call(Type type, string method, params object[] arguments)
+        {
+            return type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, arguments);
+        }
+
+        public void Dispose()
+        {
+            timer.Stop();
+            timer.Dispose();
+        }
+    }
+}

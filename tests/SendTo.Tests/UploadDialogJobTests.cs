@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Brainloop.Client.Tools.Helpers;
+using SendTo.Code.Enums;
+using Xunit;
+
+namespace SendTo.Tests
+{
+    /// <summary>
+    /// SendTo.exe's "Send To" jobs (G1, G2, G8) through Program's own start-up parts and handlers, with the real dialogs.
+    /// </summary>
+    public class UploadDialogJobTests
+    {
+        private static StandIn StartWithServerAndRecent()
+        {
+            var standIn = new StandIn();
+            Directory.CreateDirectory(Path.Combine(standIn.Data, "DR", "inbox"));
+            string home = Environment.GetEnvironmentVariable("HOME");
+            StandIn.WriteSettings(home);
+            Program._settings = new Settings();
+            Program._hasUi = true;
+            Program._transferMode = TransferMode.Upload;
+            Program._servers = new[] { new Server(standIn.Url, "alice", SecurityUtil.GetSecureString("secret"), false) };
+            Program._settings.UpdateServerXML();
+            Program._servers = Program._settings.GetServers().ToArray();
+            Program._recents = new Recent[0];
+            Program._settings.UpdateRecentXML();
+            return standIn;
+        }
+
+        private static bool Click(Form form, string button)
+        {
+            form.BeginInvoke((Action)DialogDriver.Control<Button>(form, button).PerformClick);
+            return true;
+        }
+
+        [Fact]
+        public void SendToUploadsThroughBrowsedFolderAndMailsTheLink()
+        {
+            using (var standIn = StartWithServerAndRecent())
+            {
+                Program._jobs = new[] { new ProcessJob { LocalPath = standIn.LocalFile("report.txt", "report") }, new ProcessJob { LocalPath = Path.GetDirectoryName(standIn.LocalFile("docs/a.txt", "a")) } };
+                string completeText = null;
+                bool started = false;
+
+                using (new DialogDriver(form =>
+                {
+                    if (form is BrowseDialog)
+                    {
+                        var tree = (TreeView)form.Controls.OfType<TreeView>().Single();
+                        tree.Nodes[0].Expand();
+                        TreeNode dataroom = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "DR");
+                        dataroom.Expand();
+                        tree.SelectedNode = dataroom.Nodes.Cast<TreeNode>().Single(n => n.Text == "inbox");
+                        form.Controls.OfType<Panel>().Single().Controls.OfType<Button>().First().PerformClick();
+                        return true;
+                    }
+
+                    if (form is SelectionDialogUpload)
+                    {
+                        if (!started)
+                        {
+                            DialogDriver.Control<TextBox>(form, "txtRecipients").Text = "bob@example.com";
+                            DialogDriver.Control<CheckBox>(form, "cbFreeze").Checked = true;
+                            started = true;
+                        }
+
+                        var linkInformation = DialogDriver.Control<System.Threading.Thread>(form, "threadGetLinkInformation");
+                        return linkInformation != null && !linkInformation.IsAlive && DialogDriver.Control<bool>(form, "isLinkInformationLoaded")
+                            && DialogDriver.Control<TextBox>(form, "txtMessage").Text.Contains("Alice") && Click(form, "btnOK");
+                    }
+
+                    if (form is CompleteDialog)
+                    {
+                        completeText = ((CompleteDialog)form).lblUploadComplete.Text;
+                        form.Close();
+                        return true;
+                    }
+
+                    return false;
+                }))
+                {
+                    Assert.True((bool)DialogDriver.Call(typeof(Program), "ShowSelectionDialog"));
+                    DialogDriver.Call(typeof(Program), "RunJobsWithProgressDialog");
+                }
+
+                Assert.Contains("3 objects processed: 3 OK, 0 failed", completeText);
+                Assert.Equal("report", File.ReadAllText(Path.Combine(standIn.Data, "DR", "inbox", "report.txt")));
+                Assert.Equal("a", File.ReadAllText(Path.Combine(standIn.Data, "DR", "inbox", "docs", "a.txt")));
+                string mail = Directory.GetFiles(Path.Combine(standIn.Data, ".outbox"), "*send*").Select(File.ReadAllText).Single(m => m.Contains("Document: DR/inbox/report.txt"));
+                Assert.Contains("To: bob@example.com", mail);
+                Assert.Contains("status=\"18\"", File.ReadAllText(Path.Combine(standIn.Data, ".meta.xml")));
+                Assert.Contains("bob@example.com", Program._settings.RecentRecipients);
+                Assert.Contains(Program._settings.GetRecent(), r => r.FolderName == "inbox");
+            }
+        }
+
+        [Fact]
+        public void SimulateFromTheDialogShowsTheNumberOfErrors()
+        {
+            using (var standIn = StartWithServerAndRecent())
+            {
+                Program._servers[0].GetDatarooms(false);
+                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
+                Program._recents = new[] { new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true) };
+                standIn.LocalFile("sim/bad#name.txt", "x");
+                Program._jobs = new[] { new ProcessJob { LocalPath = Path.Combine(standIn.Local, "sim") } };
+                string simulationText = null;
+                bool simulated = false;
+
+                using (new DialogDriver(form =>
+                {
+                    if (form is SelectionDialogUpload)
+                    {
+                        if (!simulated)
+                        {
+                            simulated = true;
+                            return Click(form, "btnSimulate") && false;
+                        }
+
+                        return simulationText != null && Click(form, "btnCancel");
+                    }
+
+                    if (form is CompleteDialog)
+                    {
+                        simulationText = ((CompleteDialog)form).lblSimulationComplete.Text;
+                        form.Close();
+                        return true;
+                    }
+
+                    return false;
+                }))
+                {
+                    Assert.False((bool)DialogDriver.Call(typeof(Program), "ShowSelectionDialog"));
+                }
+
+                Assert.Equal("Simulation complete: 1 errors.", simulationText);
+                Assert.False(File.Exists(Path.Combine(standIn.Data, "DR", "sim", "bad#name.txt")));
+            }
+        }
+
+        [Fact]
+        public void HelpShowsTheUsageInAWindow()
+        {
+            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
+            Program._settings = new Settings();
+            Program._hasUi = true;
+            string shown = null;
+
+            using (new DialogDriver(form =>
+            {
+                if (form is ShowCommandLineArguments)
+                {
+                    shown = form.Controls.OfType<TextBox>().Single().Text;
+                    form.Close();
+                    return true;
+                }
+
+                return false;
+            }))
+            {
+                try
+                {
+                    ArgumentHandler.ProcessArguments(new[] { "/?" });
+                }
+                catch (Exception ex)
+                {
+                    Util.HandleException(ex);
+                }
+            }
+
+            Assert.Contains("/traylaunch", shown);
+        }
+    }
+}
