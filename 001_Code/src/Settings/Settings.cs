@@ -857,7 +857,11 @@ namespace SendTo
                         XmlNode samlUsernameNode = serverNode.SelectSingleNode("SamlUsername");
                         XmlNode certificateSerialnumberNode = serverNode.SelectSingleNode("CertificateSerialnumber");
 
-                        if (samlUsernameNode != null)
+                        if (serverNode.SelectSingleNode("WindowsLogin") != null)
+                        {
+                            server = new Server(url, enableCertificatePinning);
+                        }
+                        else if (samlUsernameNode != null)
                         {
                             string samlUsername = samlUsernameNode.InnerText;
                             server = new Server(url, samlUsername, enableCertificatePinning);

@@ -123,6 +123,7 @@ namespace SendTo.Code.Services
                 using (var form = new LoginForm(connection))
                 {
                     form.ShowDialog();
+                    samlToken = form.Token;
                 }
             });
 
@@ -131,6 +132,14 @@ namespace SendTo.Code.Services
             runner.Start();
 
             runner.Join();
+
+            lock (samlTokenCache)
+            {
+                if (samlToken != null)
+                {
+                    samlTokenCache[username] = samlToken;
+                }
+            }
 
             return samlToken;
         }
