@@ -90,7 +90,11 @@ namespace SendTo
 
                 ArgumentHandler.ProcessArguments(args);
 
-                if (_jobs != null && _jobs.Length > 0 && (_server != null || ShowSelectionDialog()))
+                if (_isTrayController)
+                {
+                    Application.Run(new TrayController());
+                }
+                else if (_jobs != null && _jobs.Length > 0 && (_server != null || ShowSelectionDialog()))
                 {
                     RunJobsWithProgressDialog();
                 }

@@ -1,6 +1,5 @@
 namespace SendTo
 {
-	using Evdavex.Client.Tools;
 	using Evdavex.Globalization;
 	using System;
 	using SendTo.Translations;

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.ServiceModel;
 using System.Windows.Forms;
-using Evdavex.Backend.SendTo;
 using SendTo.Code;
 using SendTo.Code.Cache;
-using Evdavex.Client.Tools;
 using System.Threading.Tasks;
 using System.Resources;
-using Evdavex.Client.ServiceBase.Http;
 using SendTo.Translations;
 
 namespace SendTo

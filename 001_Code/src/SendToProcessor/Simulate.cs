@@ -118,7 +118,7 @@ namespace SendTo {
                 }
             }
             if (Program._hasUi) {
-                SimulationComplete();
+                SimulationComplete?.Invoke();
             }
         }
 

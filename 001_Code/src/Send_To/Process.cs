@@ -192,7 +192,7 @@ namespace SendTo
                             logDebug = LogModule.Debug;
                             Util.ToLog("Process.RunJobs() canceld by user", logDebug);
                             GlobalStatics.PendingUploads.Clear();
-                            _jobProcessed();
+                            _jobProcessed?.Invoke();
                             break;
                         }
 
@@ -250,7 +250,7 @@ namespace SendTo
                         logDebug = LogModule.Debug;
                         Util.ToLog("Process.RunJobs() canceld by user", logDebug);
                         GlobalStatics.PendingUploads.Clear();
-                        _jobProcessed();
+                        _jobProcessed?.Invoke();
                         break;
                     }
 
@@ -304,7 +304,7 @@ namespace SendTo
                         logDebug = LogModule.Debug;
                         Util.ToLog("Process.RunJobs() canceld by user", logDebug);
                         GlobalStatics.PendingUploads.Clear();
-                        _jobProcessed();
+                        _jobProcessed?.Invoke();
                         break;
                     }
 
@@ -401,7 +401,7 @@ namespace SendTo
                     Thread.Sleep(50);
                 }
 
-                _jobProcessed();
+                _jobProcessed?.Invoke();
             }
             #endregion
         }

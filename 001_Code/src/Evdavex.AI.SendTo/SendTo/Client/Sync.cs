@@ -51,7 +51,7 @@ namespace SendTo
 
         public static void StartSync()
         {
-            if (SyncTask == null)
+            if (SyncTask == null || SyncTask.IsCompleted)
             {
                 SyncTask = new Task(RunSync, ProcessCancelTokenSource.Token);
             }
@@ -167,7 +167,7 @@ namespace SendTo
 
             BIsSyncRunning = false;
 
-            SyncCompleted();
+            SyncCompleted?.Invoke();
             Util.ToLog(@"Sync.RunSync() Sync Completed", LogModule.Debug);
         }
 

@@ -55,7 +55,7 @@ namespace SendTo
             oXmlDocument.Save(strFilename);
 
             var oProcess = new System.Diagnostics.Process();
-            oProcess.StartInfo.FileName = "\"" + Assembly.GetExecutingAssembly().Location.ToLower() + "\"";
+            oProcess.StartInfo.FileName = Assembly.GetExecutingAssembly().Location;
             oProcess.StartInfo.Arguments = " /traylaunch \"" + strFilename + "\"";
             oProcess.Start();
         }
