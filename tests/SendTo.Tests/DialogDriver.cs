@@ -41,6 +41,20 @@ namespace SendTo.Tests
             return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
         }
 
+        /// <summary>
+        /// Chooses a folder in the BrowseDialog: expands the first server and the dataroom, selects the folder, OK.
+        /// </summary>
+        public static bool ChooseFolder(Form browseDialog, string dataroom, string folder)
+        {
+            var tree = browseDialog.Controls.OfType<TreeView>().Single();
+            tree.Nodes[0].Expand();
+            TreeNode dataroomNode = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == dataroom);
+            dataroomNode.Expand();
+            tree.SelectedNode = dataroomNode.Nodes.Cast<TreeNode>().Single(n => n.Text == folder);
+            browseDialog.Controls.OfType<Panel>().Single().Controls.OfType<Button>().First().PerformClick();
+            return true;
+        }
+
         public static object Call(Type type, string method, params object[] arguments)
         {
             return type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, arguments);

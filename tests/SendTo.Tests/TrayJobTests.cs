@@ -57,13 +57,7 @@ namespace SendTo.Tests
                             return false;
                         }
 
-                        var tree = form.Controls.OfType<TreeView>().Single();
-                        tree.Nodes[0].Expand();
-                        TreeNode dataroom = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "DR");
-                        dataroom.Expand();
-                        tree.SelectedNode = dataroom.Nodes.Cast<TreeNode>().Single(n => n.Text == "two");
-                        form.Controls.OfType<Panel>().Single().Controls.OfType<Button>().First().PerformClick();
-                        return true;
+                        return DialogDriver.ChooseFolder(form, "DR", "two");
                     }))
                     {
                         DialogDriver.Control<ToolStripMenuItem>(tray, "addNewFolder").PerformClick();

@@ -49,13 +49,7 @@ namespace SendTo.Tests
                 {
                     if (form is BrowseDialog)
                     {
-                        var tree = (TreeView)form.Controls.OfType<TreeView>().Single();
-                        tree.Nodes[0].Expand();
-                        TreeNode dataroom = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "DR");
-                        dataroom.Expand();
-                        tree.SelectedNode = dataroom.Nodes.Cast<TreeNode>().Single(n => n.Text == "inbox");
-                        form.Controls.OfType<Panel>().Single().Controls.OfType<Button>().First().PerformClick();
-                        return true;
+                        return DialogDriver.ChooseFolder(form, "DR", "inbox");
                     }
 
                     if (form is SelectionDialogUpload)

@@ -92,6 +92,12 @@ namespace SendTo
 
                 if (_isTrayController)
                 {
+                    if (!_settings.StartTrayApplicationOnStart)
+                    {
+                        throw new Code.Exceptions.HandledException("The tray application is switched off", HandledExceptionType.StartTrayApplicationOnStartIsFalse);
+                    }
+
+                    Installer.CreateStartUpShortcut();
                     Application.Run(new TrayController());
                 }
                 else if (_jobs != null && _jobs.Length > 0 && (_server != null || ShowSelectionDialog()))

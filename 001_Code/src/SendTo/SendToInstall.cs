@@ -8,7 +8,7 @@ using System.Reflection;
 namespace SendTo
 {
 	[RunInstaller(true)]
-	public class SendToInstaller : Installer
+	public class SendToInstaller : System.Configuration.Install.Installer
 	{
 		public SendToInstaller()
 		{
@@ -23,9 +23,9 @@ namespace SendTo
 
 				string path;
 
-				path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\SendTo.exe";
+				path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SendTo.exe");
 
-				Process myProc = new Process();
+				System.Diagnostics.Process myProc = new System.Diagnostics.Process();
 				myProc.StartInfo.FileName = path;
 				myProc.StartInfo.Arguments = "/tray";
 				myProc.StartInfo.UseShellExecute = false;

@@ -108,6 +108,9 @@ namespace SendTo
                         case "/tray":
                             Program._isTrayController = true;
                             break;
+                        case "/i":
+                            Installer.Install();
+                            break;
                         case "/traylaunch":
                             ProcessArgumentXmlFile(new ArgumentXmlFile(value), localPaths, options);
                             break;
