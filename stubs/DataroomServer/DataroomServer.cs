@@ -462,7 +462,7 @@ namespace DataroomServer
             string parent = string.Join("/", parts.Take(parts.Length - 1));
             XmlElement item = Meta(relative);
             var written = isFolder ? Directory.GetLastWriteTimeUtc(full) : File.GetLastWriteTimeUtc(full);
-            var modified = new DateTime(written.Ticks - (written.Ticks % TimeSpan.TicksPerSecond), DateTimeKind.Unspecified);
+            var modified = new DateTime(written.Ticks - (written.Ticks % 10), DateTimeKind.Unspecified);
             var result = new TreeItem
             {
                 ID = int.Parse(item.GetAttribute("id")),

@@ -1,4 +1,8 @@
 using Evdavex.Globalization;
+using SendTo.Code;
+using SendTo.Code.Cache;
+using TranslationService = SendTo.Translations.TranslationService;
+using System.Collections.Generic;
 using SendTo.Controls;
 using System;
 using System.ComponentModel;
@@ -10,7 +14,7 @@ using System.Windows.Forms;
 
 namespace SendTo
 {
-    public class OptionsDialog : Form
+    public partial class OptionsDialog : Form
     {
         private IContainer components;
 
@@ -56,9 +60,37 @@ namespace SendTo
 
         private Label labLanguageDescription;
 
+        private TabControl optionsTabControl;
+        private MenuStrip optionsMenuStrip;
+        private ToolStripMenuItem optionsMenuItem;
+        private ToolStripMenuItem useCurrentTargetToolStripMenuItem;
+        private ToolStripMenuItem cueBallonsToolStripMenuItem;
+        private ToolStripMenuItem enableMoveOrCopyFunctionalityToolStripMenuItem;
+        private ToolStripMenuItem deleteSourceOnSuccessToolStripMenuItem;
+        private ToolStripMenuItem showSourceInUploadDialogToolStripMenuItem;
+        private ToolStripMenuItem hideTargetFolderBrowserIfAvailableToolStripMenuItem;
+        private ToolStripMenuItem showOnlyTheLatestRecentDropObjectToolStripMenuItem;
+        private CheckBox syncEnabledCheckBox;
+        private Label syncMinutesLabel;
+        private Label syncFromLabel;
+        private Label syncOnHourOnlyLabel;
+        private Label syncTillLabel;
+        private Label syncCustomerLabel;
+        private Button syncGetCustomersButton;
+        private ComboBox syncCustomerComboBox;
+        private MaskedTextBox syncMinutesMaskedTextBox;
+        private MaskedTextBox syncFromMaskedTextBox;
+        private MaskedTextBox syncTillMaskedTextBox;
+        private MaskedTextBox syncHourOnlyMaskedTextBox;
+        private LinkLabel suscribeCheckBoxLink;
+        private Label elevateLabel;
+        private LinkLabel whatIsThisLinkLabel;
+        private ErrorProvider _syncErrorProvider;
+
         public OptionsDialog()
         {
             InitializeComponent();
+            ApplyTranslations();
         }
 
         private void ApplyTranslations()
@@ -132,6 +164,32 @@ namespace SendTo
             lblSendToVersion.Text = string.Format("{0}: {1}", Translations.TranslationService.Instance.Translate("version"), versionInfo.ProductVersion);
             lblCopyright.Text = versionInfo.LegalCopyright;
             InitializeLanguages(Program._settings.DefaultLanguage);
+
+            GuiSetter();
+            useCurrentTargetToolStripMenuItem.Checked = Program._settings.UseTargetFromCurrentlyOpenCVF;
+            showSourceInUploadDialogToolStripMenuItem.Checked = Program._settings.ShowSource;
+            cueBallonsToolStripMenuItem.Checked = Program._settings.ShowCueBallons;
+            enableMoveOrCopyFunctionalityToolStripMenuItem.Checked = Program._settings.EnableMoveOrCopy;
+            deleteSourceOnSuccessToolStripMenuItem.Checked = Program._settings.DeleteSourceFilesOnSuccess;
+            showOnlyTheLatestRecentDropObjectToolStripMenuItem.Checked = Program._settings.ShowOnlyLatestRecentDrop;
+            hideTargetFolderBrowserIfAvailableToolStripMenuItem.Checked = Program._settings.HideTargetFolderBrowser;
+
+            SyncSettings syncSettings = Program._settings.GetSyncSettings();
+
+            syncEnabledCheckBox.Checked = Program._settings.EnableSync;
+            syncCustomerLabel.Visible = false;
+            syncCustomerComboBox.Visible = false;
+
+            if(syncSettings != null)
+            {
+                syncCustomerComboBox.Items.Add(syncSettings.Customer);
+                syncCustomerComboBox.SelectedIndex = 0;
+
+                syncMinutesMaskedTextBox.Text = syncSettings.Minutes.ToString();
+                syncFromMaskedTextBox.Text = syncSettings.FromHour.ToString();
+                syncTillMaskedTextBox.Text = syncSettings.TillHour.ToString();
+                syncHourOnlyMaskedTextBox.Text = syncSettings.HourOnly.ToString();
+            }
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
@@ -172,6 +230,188 @@ namespace SendTo
                 TranslationLanguage language = ((ITranslationLanguageItem)cmbLanguage.SelectedItem).TranslationLanguage;
                 Program._settings.DefaultLanguage = language;
             }
+        }
+
+        private void GuiSetter()
+        {
+            this.Text = TranslationService.Instance.Translate("OptionsDialogTitle");
+            this.optionsTabControl.TabPages[0].Text = TranslationService.Instance.Translate("TabTitleOptions");
+            this.optionsTabControl.TabPages[1].Text = TranslationService.Instance.Translate("TabTitleSync");
+            this.useCurrentTargetToolStripMenuItem.Text = TranslationService.Instance.Translate("UseTargetFromFile");
+            this.cueBallonsToolStripMenuItem.Text = TranslationService.Instance.Translate("ShowCueBallons");
+            this.enableMoveOrCopyFunctionalityToolStripMenuItem.Text = TranslationService.Instance.Translate("EnableMove");
+            this.deleteSourceOnSuccessToolStripMenuItem.Text = TranslationService.Instance.Translate("DeleteSourceOnSuccess");
+            this.showSourceInUploadDialogToolStripMenuItem.Text = TranslationService.Instance.Translate("EnableAddMyFolderUI");
+            this.hideTargetFolderBrowserIfAvailableToolStripMenuItem.Text = TranslationService.Instance.Translate("HideTargetFolderBrowserIfAvailable");
+            this.showOnlyTheLatestRecentDropObjectToolStripMenuItem.Text = TranslationService.Instance.Translate("ShowOnlyTheLatestRecentDropObject");
+            this.syncEnabledCheckBox.Text = TranslationService.Instance.Translate("EnableAutomaticSync");
+            this.syncMinutesLabel.Text = TranslationService.Instance.Translate("Interval");
+            this.syncFromLabel.Text = TranslationService.Instance.Translate("SyncFrom");
+            this.syncOnHourOnlyLabel.Text = TranslationService.Instance.Translate("OnHourOnlyFrom");
+            this.syncTillLabel.Text = TranslationService.Instance.Translate("ShowTill");
+            this.syncGetCustomersButton.Text = TranslationService.Instance.Translate("GetCustomers");
+            this.syncCustomerLabel.Text = TranslationService.Instance.Translate("SyncCustomer");
+        }
+
+        private void cueBallonsToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.ShowCueBallons = cueBallonsToolStripMenuItem.Checked;
+        }
+
+        private void useCurrentTargetToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.UseTargetFromCurrentlyOpenCVF = useCurrentTargetToolStripMenuItem.Checked;
+        }
+
+        private void enableMoveOrCopyFunctionalityToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.EnableMoveOrCopy = enableMoveOrCopyFunctionalityToolStripMenuItem.Checked;
+        }
+
+        private void deleteSourceOnSuccessToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.DeleteSourceFilesOnSuccess = deleteSourceOnSuccessToolStripMenuItem.Checked;
+        }
+
+        private void showSourceInUploadDialogToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.ShowSource = showSourceInUploadDialogToolStripMenuItem.Checked;
+        }
+
+        private void showOnlyTheLatestRecentDropObjectToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.ShowOnlyLatestRecentDrop = showOnlyTheLatestRecentDropObjectToolStripMenuItem.Checked;
+        }
+
+        private void hideTargetFolderBrowserIfAvailableToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.HideTargetFolderBrowser = hideTargetFolderBrowserIfAvailableToolStripMenuItem.Checked;
+        }
+
+        private void syncEnabledCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            Program._settings.EnableSync = syncEnabledCheckBox.Checked;
+
+            syncMinutesLabel.Enabled = syncEnabledCheckBox.Checked;
+            syncMinutesMaskedTextBox.Enabled = syncEnabledCheckBox.Checked;
+            syncFromLabel.Enabled = syncEnabledCheckBox.Checked;
+            syncFromMaskedTextBox.Enabled = syncEnabledCheckBox.Checked;
+            syncTillLabel.Enabled = syncEnabledCheckBox.Checked;
+            syncTillMaskedTextBox.Enabled = syncEnabledCheckBox.Checked;
+            syncOnHourOnlyLabel.Enabled = syncEnabledCheckBox.Checked;
+            syncHourOnlyMaskedTextBox.Enabled = syncEnabledCheckBox.Checked;
+            syncCustomerLabel.Enabled = syncEnabledCheckBox.Checked;
+            syncCustomerComboBox.Enabled = syncEnabledCheckBox.Checked;
+            syncGetCustomersButton.Enabled = syncEnabledCheckBox.Checked;
+        }
+
+        private void syncGetCustomersButton_Click(object sender, EventArgs e)
+        {
+            syncCustomerLabel.Visible = true;
+            syncCustomerComboBox.Visible = true;
+
+            List<CachedCustomer> customers = Sync.GetPossibleSyncCustomers();
+
+            int preSelected = -1;
+
+            foreach(CachedCustomer customer in customers)
+            {
+                syncCustomerComboBox.Items.Add(customer);
+
+                if (syncCustomerComboBox.Text != string.Empty)
+                {
+                    if (customer == syncCustomerComboBox.Text)
+                    {
+                        preSelected = syncCustomerComboBox.Items.IndexOf(customer);
+                    }
+                }
+            }
+
+            if (preSelected != -1)
+            {
+                syncCustomerComboBox.SelectedIndex = preSelected;
+            }
+            else
+            {
+                syncCustomerComboBox.SelectedIndex = 0;
+            }
+        }
+
+        private void whatIsThisLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            ProcessStartInfo sInfo = new ProcessStartInfo("http://" + Sync.GetDocApiServer().Trim() + "/doc?cid=" + Sync.GetDocApiCustomerId().ToString());
+            System.Diagnostics.Process.Start(sInfo);
+        }
+
+        private void syncCustomerComboBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if(syncCustomerComboBox != null)
+            {
+                suscribeCheckBoxLink.Visible = false;
+
+                CachedCustomer customer = (CachedCustomer)syncCustomerComboBox.SelectedItem;
+                if(customer != null)
+                {
+                    Program._settings.SetCustomer(customer.UserName);
+                    if(syncCustomerComboBox.Text.Contains("(Synchronization)"))
+                    {
+                        elevateLabel.Visible = false;
+
+                        suscribeCheckBoxLink.Visible = true;
+                    }
+
+                    if(syncCustomerComboBox.Text.Contains("(DocumentsAPI)"))
+                    {
+                        syncCustomerLabel.Location = new Point(25, 162); ;
+
+                        elevateLabel.Visible = true;
+                        elevateLabel.Location = new Point(25, 177);
+                        elevateLabel.Text = Sync.GetDocApiClientId();
+
+                        elevateLabel.BringToFront();
+
+                        whatIsThisLinkLabel.Location = new Point(25, 284);
+                    }
+                    else
+                    {
+                        syncCustomerLabel.Location = new Point(25, 178); ;
+                        whatIsThisLinkLabel.Location = new Point(25, 300);
+                    }
+                }
+            }
+        }
+
+        private void syncHourOnlyMaskedTextBox_TextChanged(object sender, EventArgs e)
+        {
+            int hour = UIHelper.ParseHour(syncHourOnlyMaskedTextBox.Text, _syncErrorProvider);
+            Program._settings.SettingsDB.SyncHourOnly = (hour == -1) ? 0 : hour;
+            Program._settings.ResetSync();
+        }
+
+        private void syncTillMaskedTextBox_TextChanged(object sender, EventArgs e)
+        {
+            int hour = UIHelper.ParseHour(syncTillMaskedTextBox.Text, _syncErrorProvider);
+            Program._settings.SettingsDB.SyncTillHour = (hour == -1) ? 24 : hour;
+            Program._settings.ResetSync();
+        }
+
+        private void syncFromMaskedTextBox_TextChanged(object sender, EventArgs e)
+        {
+            int hour = UIHelper.ParseHour(syncFromMaskedTextBox.Text, _syncErrorProvider);
+            Program._settings.SettingsDB.SyncFromHour = (hour == -1) ? 8 : hour;
+            Program._settings.ResetSync();
+        }
+
+        private void syncMinutesMaskedTextBox_TextChanged(object sender, EventArgs e)
+        {
+            int minutes = UIHelper.ParseMinutes(syncMinutesMaskedTextBox.Text, _syncErrorProvider);
+            Program._settings.SettingsDB.SyncMinutes = (minutes == -1) ? 10 : minutes;
+            Program._settings.ResetSync();
+        }
+
+        private void suscribeCheckBoxLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            Sync.SynchronizeAllMyFiles();
         }
 
         protected override void Dispose(bool disposing)
@@ -464,6 +704,65 @@ namespace SendTo
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Evdavex Send-To";
             this.Load += this.OptionsDialog_Load;
+            // 
+            // option menu, tabs and Sync tab
+            // 
+            this.optionsMenuStrip = new MenuStrip { Dock = DockStyle.Top };
+            this.optionsMenuItem = new ToolStripMenuItem("Options");
+            this.useCurrentTargetToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.cueBallonsToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.enableMoveOrCopyFunctionalityToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.deleteSourceOnSuccessToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.showSourceInUploadDialogToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.hideTargetFolderBrowserIfAvailableToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.showOnlyTheLatestRecentDropObjectToolStripMenuItem = new ToolStripMenuItem { CheckOnClick = true };
+            this.optionsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.useCurrentTargetToolStripMenuItem, this.cueBallonsToolStripMenuItem, this.enableMoveOrCopyFunctionalityToolStripMenuItem, this.deleteSourceOnSuccessToolStripMenuItem, this.showSourceInUploadDialogToolStripMenuItem, this.hideTargetFolderBrowserIfAvailableToolStripMenuItem, this.showOnlyTheLatestRecentDropObjectToolStripMenuItem });
+            this.optionsMenuStrip.Items.Add(this.optionsMenuItem);
+            this.useCurrentTargetToolStripMenuItem.CheckedChanged += this.useCurrentTargetToolStripMenuItem_CheckedChanged;
+            this.cueBallonsToolStripMenuItem.CheckedChanged += this.cueBallonsToolStripMenuItem_CheckedChanged;
+            this.enableMoveOrCopyFunctionalityToolStripMenuItem.CheckedChanged += this.enableMoveOrCopyFunctionalityToolStripMenuItem_CheckedChanged;
+            this.deleteSourceOnSuccessToolStripMenuItem.CheckedChanged += this.deleteSourceOnSuccessToolStripMenuItem_CheckedChanged;
+            this.showSourceInUploadDialogToolStripMenuItem.CheckedChanged += this.showSourceInUploadDialogToolStripMenuItem_CheckedChanged;
+            this.hideTargetFolderBrowserIfAvailableToolStripMenuItem.CheckedChanged += this.hideTargetFolderBrowserIfAvailableToolStripMenuItem_CheckedChanged;
+            this.showOnlyTheLatestRecentDropObjectToolStripMenuItem.CheckedChanged += this.showOnlyTheLatestRecentDropObjectToolStripMenuItem_CheckedChanged;
+            this.optionsTabControl = new TabControl { Location = new Point(0, 24), Size = new Size(451, 414), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom };
+            this.optionsTabControl.TabPages.Add(new TabPage { BackColor = Color.WhiteSmoke, Size = new Size(443, 388) });
+            this.optionsTabControl.TabPages.Add(new TabPage { BackColor = Color.WhiteSmoke, Size = new Size(443, 388) });
+            foreach (Control control in new Control[] { this.cmbLanguage, this.labLanguageDescription, this.sepLanguage, this.dvuBufferSize, this.dvuTimeout, this.sep2, this.sep3, this.sep4, this.sep1, this.btnProxySettings, this.lblCopyrightNotice, this.lblCopyright, this.lblSendToVersion, this.lblSendToName, this.cbEnableProxy, this.cbAlwaysUseCRCCheck, this.pictureBox1, this.pictureBox2 })
+            {
+                this.optionsTabControl.TabPages[0].Controls.Add(control);
+            }
+
+            this._syncErrorProvider = new ErrorProvider { ContainerControl = this };
+            this.syncEnabledCheckBox = new CheckBox { Location = new Point(25, 20), Size = new Size(380, 20) };
+            this.syncMinutesLabel = new Label { Location = new Point(25, 50), Size = new Size(180, 20) };
+            this.syncMinutesMaskedTextBox = new MaskedTextBox { Mask = "999", PromptChar = ' ', Location = new Point(210, 48), Size = new Size(50, 20) };
+            this.syncFromLabel = new Label { Location = new Point(25, 80), Size = new Size(180, 20) };
+            this.syncFromMaskedTextBox = new MaskedTextBox { Mask = "99", PromptChar = ' ', Location = new Point(210, 78), Size = new Size(50, 20) };
+            this.syncTillLabel = new Label { Location = new Point(270, 80), Size = new Size(60, 20) };
+            this.syncTillMaskedTextBox = new MaskedTextBox { Mask = "99", PromptChar = ' ', Location = new Point(335, 78), Size = new Size(50, 20) };
+            this.syncOnHourOnlyLabel = new Label { Location = new Point(25, 110), Size = new Size(180, 20) };
+            this.syncHourOnlyMaskedTextBox = new MaskedTextBox { Mask = "99", PromptChar = ' ', Location = new Point(210, 108), Size = new Size(50, 20) };
+            this.syncGetCustomersButton = new Button { Location = new Point(25, 140), Size = new Size(150, 23) };
+            this.syncCustomerLabel = new Label { Location = new Point(25, 178), Size = new Size(180, 20) };
+            this.syncCustomerComboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(25, 200), Size = new Size(380, 21) };
+            this.elevateLabel = new Label { Location = new Point(25, 177), Size = new Size(380, 20), Visible = false };
+            this.suscribeCheckBoxLink = new LinkLabel { Text = "Synchronize all my files", Location = new Point(25, 230), Size = new Size(380, 20), Visible = false };
+            this.whatIsThisLinkLabel = new LinkLabel { Text = "?", Location = new Point(25, 300), Size = new Size(380, 20) };
+            this.syncEnabledCheckBox.CheckedChanged += this.syncEnabledCheckBox_CheckedChanged;
+            this.syncMinutesMaskedTextBox.TextChanged += this.syncMinutesMaskedTextBox_TextChanged;
+            this.syncFromMaskedTextBox.TextChanged += this.syncFromMaskedTextBox_TextChanged;
+            this.syncTillMaskedTextBox.TextChanged += this.syncTillMaskedTextBox_TextChanged;
+            this.syncHourOnlyMaskedTextBox.TextChanged += this.syncHourOnlyMaskedTextBox_TextChanged;
+            this.syncGetCustomersButton.Click += this.syncGetCustomersButton_Click;
+            this.syncCustomerComboBox.SelectedIndexChanged += this.syncCustomerComboBox_SelectedIndexChanged;
+            this.suscribeCheckBoxLink.LinkClicked += this.suscribeCheckBoxLink_LinkClicked;
+            this.whatIsThisLinkLabel.LinkClicked += this.whatIsThisLinkLabel_LinkClicked;
+            this.optionsTabControl.TabPages[1].Controls.AddRange(new Control[] { this.syncEnabledCheckBox, this.syncMinutesLabel, this.syncMinutesMaskedTextBox, this.syncFromLabel, this.syncFromMaskedTextBox, this.syncTillLabel, this.syncTillMaskedTextBox, this.syncOnHourOnlyLabel, this.syncHourOnlyMaskedTextBox, this.syncGetCustomersButton, this.syncCustomerLabel, this.syncCustomerComboBox, this.elevateLabel, this.suscribeCheckBoxLink, this.whatIsThisLinkLabel });
+            this.ClientSize = new Size(451, 464 + 24);
+            this.Controls.Add(this.optionsTabControl);
+            this.Controls.Add(this.optionsMenuStrip);
+            this.MainMenuStrip = this.optionsMenuStrip;
             ((ISupportInitialize)this.pictureBox1).EndInit();
             ((ISupportInitialize)this.pictureBox2).EndInit();
             this.pnlButtons.ResumeLayout(false);

@@ -595,6 +595,148 @@ namespace SendTo
             }
         }
 
+        public bool UseTargetFromCurrentlyOpenCVF
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/UseTargetFromCurrentlyOpenCVF", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/UseTargetFromCurrentlyOpenCVF", value.ToString());
+                Save();
+            }
+        }
+
+        public bool ShowSource
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/ShowSource", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/ShowSource", value.ToString());
+                Save();
+            }
+        }
+
+        public bool ShowCueBallons
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/ShowCueBallons", true); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/ShowCueBallons", value.ToString());
+                Save();
+            }
+        }
+
+        public bool EnableMoveOrCopy
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/EnableMoveOrCopy", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/EnableMoveOrCopy", value.ToString());
+                Save();
+            }
+        }
+
+        public bool DeleteSourceFilesOnSuccess
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/DeleteSourceFilesOnSuccess", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/DeleteSourceFilesOnSuccess", value.ToString());
+                Save();
+            }
+        }
+
+        public bool ShowOnlyLatestRecentDrop
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/ShowOnlyLatestRecentDrop", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/ShowOnlyLatestRecentDrop", value.ToString());
+                Save();
+            }
+        }
+
+        public bool HideTargetFolderBrowser
+        {
+            get { return XmlHelpers.GetBool(m_oSettingsXML, "/config/HideTargetFolderBrowser", false); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/HideTargetFolderBrowser", value.ToString());
+                Save();
+            }
+        }
+
+        public int SyncHourOnly
+        {
+            get { return XmlHelpers.GetInt(m_oSettingsXML, "/config/SyncHourOnly", 0); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/SyncHourOnly", value.ToString());
+                Save();
+            }
+        }
+
+        public int SyncTillHour
+        {
+            get { return XmlHelpers.GetInt(m_oSettingsXML, "/config/SyncTillHour", 24); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/SyncTillHour", value.ToString());
+                Save();
+            }
+        }
+
+        public int SyncFromHour
+        {
+            get { return XmlHelpers.GetInt(m_oSettingsXML, "/config/SyncFromHour", 8); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/SyncFromHour", value.ToString());
+                Save();
+            }
+        }
+
+        public int SyncMinutes
+        {
+            get { return XmlHelpers.GetInt(m_oSettingsXML, "/config/SyncMinutes", 10); }
+            set
+            {
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/SyncMinutes", value.ToString());
+                Save();
+            }
+        }
+
+        public string SyncCustomer
+        {
+            get { return XmlHelpers.GetString(m_oSettingsXML, "/config/SyncCustomer", string.Empty); }
+        }
+
+        /// <summary>
+        /// Gets the stored settings of the sync (this settings file).
+        /// </summary>
+        public Settings SettingsDB
+        {
+            get { return this; }
+        }
+
+        public void SetCustomer(string userName)
+        {
+            XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/SyncCustomer", userName);
+            Save();
+        }
+
+        /// <summary>
+        /// Gives the sync of the settings file the interval set last.
+        /// </summary>
+        public void ResetSync()
+        {
+            SyncSettings syncSettings = GetSyncSettings();
+            if (syncSettings != null && syncSettings.Minutes != SyncMinutes)
+            {
+                syncSettings.Minutes = SyncMinutes;
+                AddSyncSettings(syncSettings);
+            }
+        }
+
         public string HelpURL
         {
             get { return XmlHelpers.GetString(m_oSettingsXML, "/config/HelpURL", "http://www.sendto.example/help/%LANG%/send-to-download.htm").ToLower().Replace("%lang%", TranslationLanguageLookUpService.Get2LetterKey(Translations.TranslationService.Instance.CurrentCulture, "en").ToLower()); }

@@ -10,6 +10,26 @@ namespace SendTo
         public Code.Enums.SyncMethod Method;
         public int Minutes;
 
+        public CachedCustomer Customer
+        {
+            get { return new CachedCustomer(Program._settings.SyncCustomer, DataroomFolder.System.Split('/')[0].Trim()); }
+        }
+
+        public int FromHour
+        {
+            get { return Program._settings.SyncFromHour; }
+        }
+
+        public int TillHour
+        {
+            get { return Program._settings.SyncTillHour; }
+        }
+
+        public int HourOnly
+        {
+            get { return Program._settings.SyncHourOnly; }
+        }
+
         public SyncSettings(Recent dataroomFolder, string localFolder, Code.Enums.SyncMethod method, int minutes)
         {
             DataroomFolder = dataroomFolder;

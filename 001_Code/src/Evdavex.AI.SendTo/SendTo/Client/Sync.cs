@@ -1,6 +1,8 @@
 namespace SendTo
 {
     using System;
+    using System.Collections.Generic;
+    using System.Linq;
     using System.Diagnostics.CodeAnalysis;
     using System.Threading;
     using System.Threading.Tasks;
@@ -67,6 +69,36 @@ namespace SendTo
         }
 
         #endregion
+
+        /// <summary>
+        /// Gets the accounts a sync can run as: the user of each configured server.
+        /// </summary>
+        public static List<CachedCustomer> GetPossibleSyncCustomers()
+        {
+            return Program._servers.Where(server => !string.IsNullOrEmpty(server.UserLogin)).Select(server => new CachedCustomer(server.UserLogin, server.URLWithoutProtocol)).ToList();
+        }
+
+        public static string GetDocApiServer()
+        {
+            var syncSettings = Program._settings.GetSyncSettings();
+            return syncSettings != null && syncSettings.DataroomFolder.Server != null ? syncSettings.DataroomFolder.Server.URLWithoutProtocol : string.Empty;
+        }
+
+        public static int GetDocApiCustomerId()
+        {
+            var syncSettings = Program._settings.GetSyncSettings();
+            return syncSettings != null ? syncSettings.DataroomFolder.DataroomID : 0;
+        }
+
+        public static string GetDocApiClientId()
+        {
+            return Program.HardwareKey;
+        }
+
+        public static void SynchronizeAllMyFiles()
+        {
+            StartSync();
+        }
 
         #endregion
 
