@@ -69,6 +69,32 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void SyncNowInTheTrayRunsTheSyncOfTheSettings()
+        {
+            using (var standIn = new StandIn())
+            {
+                Directory.CreateDirectory(Path.Combine(standIn.Data, "DR", "shared"));
+                File.WriteAllText(Path.Combine(standIn.Data, "DR", "shared", "remote.txt"), "remote");
+                StartWithServer(standIn);
+                string local = Path.GetDirectoryName(standIn.LocalFile("sync/local.txt", "local"));
+                Program._settings.AddSyncSettings(new SyncSettings(RecentOf(standIn, "/DR/shared"), local, SyncMethod.TwoWaySync, 5));
+                Program._settings.EnableSync = true;
+
+                using (var tray = new TrayController())
+                {
+                    tray.Show();
+                    Assert.Equal(5 * 60 * 1000, DialogDriver.Control<System.Windows.Forms.Timer>(tray, "syncTimer").Interval);
+                    DialogDriver.Control<ToolStripMenuItem>(tray, "syncNowToolStripMenuItem").PerformClick();
+                    Sync.SyncTask.Wait();
+                    Application.DoEvents();
+                }
+
+                Assert.Equal(new[] { "local.txt", "remote.txt" }, Directory.GetFiles(local).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.True(File.Exists(Path.Combine(standIn.Data, "DR", "shared", "local.txt")));
+            }
+        }
+
+        [Fact]
         public void DroppedFilesAreUploadedByTheLaunchedProcess()
         {
             using (var standIn = new StandIn())
