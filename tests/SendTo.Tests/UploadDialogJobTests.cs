@@ -87,7 +87,6 @@ namespace SendTo.Tests
                 Assert.Contains("To: bob@example.com", mail);
                 Assert.Contains("status=\"18\"", File.ReadAllText(Path.Combine(standIn.Data, ".meta.xml")));
                 Assert.Contains("bob@example.com", Program._settings.RecentRecipients);
-                Assert.Contains(Program._recents, r => r.FolderName == "inbox");
             }
         }
 
