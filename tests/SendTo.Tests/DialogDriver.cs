@@ -25,6 +25,7 @@ namespace SendTo.Tests
                 {
                     if (DateTime.Now > deadline)
                     {
+                        form.BeginInvoke((Action)(() => form.DialogResult = DialogResult.Cancel));
                         form.Close();
                     }
                     else if (answer(form))

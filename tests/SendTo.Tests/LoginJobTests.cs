@@ -71,7 +71,7 @@ namespace SendTo.Tests
                 using (var dialog = new ServerDialog())
                 using (new DialogDriver(form =>
                 {
-                    if (form is ServerDialog && form.Controls.Count > 0)
+                    if (form == dialog)
                     {
                         dialog.txtSystemURL.Text = standIn.Url;
                         dialog.txtUsername.Text = "alice";
@@ -117,7 +117,7 @@ namespace SendTo.Tests
                         return false;
                     }
 
-                    if (form != dialog && shown == string.Empty)
+                    if (form.GetType().Name.Contains("MessageBox") && shown == string.Empty)
                     {
                         shown = string.Join(" ", form.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                             .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form)));
