@@ -19,8 +19,7 @@ namespace SendTo.Tests
 
         public InstallJobTests()
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
+            StandIn.UseFreshSettings();
             File.Delete(SendToShortcut);
             File.Delete(StartupShortcut);
         }

@@ -19,8 +19,7 @@ namespace SendTo.Tests
     {
         public LoginJobTests()
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
+            StandIn.UseFreshSettings();
             Program._hasUi = true;
             Program._servers = new Server[0];
         }

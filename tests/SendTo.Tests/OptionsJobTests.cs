@@ -15,8 +15,7 @@ namespace SendTo.Tests
     {
         public OptionsJobTests()
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
+            StandIn.UseFreshSettings();
             Program._servers = new Server[0];
         }
 

@@ -14,8 +14,7 @@ namespace SendTo.Tests
     {
         public RuleTests()
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
+            StandIn.UseFreshSettings();
             Program._server = null;
             Program._transferMode = TransferMode.Upload;
         }

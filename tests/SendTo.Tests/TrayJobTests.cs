@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Brainloop.Client.Tools.Helpers;
 using SendTo.Code.Enums;
 using Xunit;
 
@@ -16,12 +15,7 @@ namespace SendTo.Tests
     {
         private static Dataroom StartWithServer(StandIn standIn)
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
-            Program._hasUi = true;
-            Program._servers = new[] { new Server(standIn.Url, "alice", SecurityUtil.GetSecureString("secret"), false) };
-            Program._settings.UpdateServerXML();
-            Program._servers = Program._settings.GetServers().ToArray();
+            standIn.ConfigureAsOnlyServer();
             Program._server = Program._servers[0];
             Program._server.GetDatarooms(false);
             return Program._server.GetDataroom("DR");

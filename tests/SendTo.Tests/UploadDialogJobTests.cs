@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Brainloop.Client.Tools.Helpers;
 using SendTo.Code.Enums;
 using Xunit;
 
@@ -17,14 +16,8 @@ namespace SendTo.Tests
         {
             var standIn = new StandIn();
             Directory.CreateDirectory(Path.Combine(standIn.Data, "DR", "inbox"));
-            string home = Environment.GetEnvironmentVariable("HOME");
-            StandIn.WriteSettings(home);
-            Program._settings = new Settings();
-            Program._hasUi = true;
+            standIn.ConfigureAsOnlyServer();
             Program._transferMode = TransferMode.Upload;
-            Program._servers = new[] { new Server(standIn.Url, "alice", SecurityUtil.GetSecureString("secret"), false) };
-            Program._settings.UpdateServerXML();
-            Program._servers = Program._settings.GetServers().ToArray();
             Program._recents = new Recent[0];
             Program._settings.UpdateRecentXML();
             return standIn;
@@ -137,8 +130,7 @@ namespace SendTo.Tests
         [Fact]
         public void HelpShowsTheUsageInAWindow()
         {
-            StandIn.WriteSettings(Environment.GetEnvironmentVariable("HOME"));
-            Program._settings = new Settings();
+            StandIn.UseFreshSettings();
             Program._hasUi = true;
             string shown = null;
 

@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace SendTo
 {
-    public partial class OptionsDialog : Form
+    public class OptionsDialog : Form
     {
         private IContainer components;
 
