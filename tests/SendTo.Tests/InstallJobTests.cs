@@ -56,7 +56,7 @@ namespace SendTo.Tests
         {
             using (Answer(DialogResult.No))
             {
-                var aborted = Assert.Throws<HandledException>(() => Installer.Install());
+                var aborted = Assert.Throws<HandledException>(() => ArgumentHandler.ProcessArguments(new[] { "/i" }));
                 Assert.Equal(HandledExceptionType.InstallAborted, aborted.HandledExceptionType);
             }
 

@@ -144,9 +144,13 @@ namespace SendTo.Tests
                 standIn.LocalFile("root/one.txt", "1");
                 standIn.LocalFile("root/inner/two.txt", "2");
                 Directory.CreateDirectory(Path.Combine(standIn.Data, "DR", "target"));
+                string arguments = standIn.Login + " /l " + Path.Combine(standIn.Local, "root") + " /t /DR/target /ignoreroot";
+                Assert.Equal(0, standIn.Shell(arguments).ExitCode);
 
-                var run = standIn.Shell(standIn.Login + " /l " + Path.Combine(standIn.Local, "root") + " /t /DR/target /ignoreroot /move");
+                // the second run finds the folders the first one created
+                var run = standIn.Shell(arguments + " /move");
                 Assert.Equal(0, run.ExitCode);
+                Assert.Contains("3 objects processed: 3 OK, 0 failed", run.Output);
                 Assert.Equal("2", File.ReadAllText(Path.Combine(standIn.Data, "DR", "target", "inner", "two.txt")));
                 Assert.True(File.Exists(Path.Combine(standIn.Data, "DR", "target", "one.txt")));
                 Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(standIn.Local, "root")));

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using SendTo.Code.Cache;
 using SendTo.Code.Enums;
 using Xunit;
 
@@ -84,6 +85,36 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void UnchangedDocumentsAreSentOnceToEachRecipient()
+        {
+            using (var standIn = StartWithServerAndRecent())
+            {
+                standIn.LocalFile("docs/b.txt", "b");
+                string docs = Path.GetDirectoryName(standIn.LocalFile("docs/a.txt", "a"));
+                string single = standIn.LocalFile("single.txt", "single");
+                Assert.Equal(0, standIn.Shell(standIn.Login + " /l " + docs + " /l " + single + " /t /DR").ExitCode);
+                Program._servers[0].GetDatarooms(false);
+                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
+                var recent = new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true);
+                Program._jobs = new[] { new ProcessJob { LocalPath = docs }, new ProcessJob { LocalPath = single } };
+                GlobalStatics.DMOCache.Clear();
+
+                using (new DialogDriver(form => form is CompleteDialog && Click(form, "btnOK")))
+                {
+                    DialogDriver.Call(typeof(Program), "ProcessJobsDMOCollection", null, recent, Path.Combine(standIn.Root, "report.xml"),
+                        new[] { "bob@example.com", "carol@example.com" }, "Subject", "Message", BrainloopClientLibrary.BrainloopServices.SendLinkType.Externals, 7, false);
+                    DialogDriver.Call(typeof(Program), "RunJobsWithProgressDialog");
+                }
+
+                var sent = Directory.GetFiles(Path.Combine(standIn.Data, ".outbox"), "*send*").Select(File.ReadAllLines)
+                    .Select(m => m.Single(l => l.StartsWith("Document:")) + " " + m.Single(l => l.StartsWith("To:"))).OrderBy(s => s);
+                Assert.Equal(
+                    new[] { "DR/docs/a.txt", "DR/docs/b.txt", "DR/single.txt" }.SelectMany(d => new[] { "Document: " + d + " To: bob@example.com", "Document: " + d + " To: carol@example.com" }),
+                    sent);
+            }
+        }
+
+        [Fact]
         public void SimulateFromTheDialogShowsTheNumberOfErrors()
         {
             using (var standIn = StartWithServerAndRecent())
@@ -157,6 +188,23 @@ namespace SendTo.Tests
             }
 
             Assert.Contains("/traylaunch", shown);
+        }
+
+        [Fact]
+        public void NoArgumentsShowTheUsageWindow()
+        {
+            string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+            using (var sendTo = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "SendTo.exe") { WorkingDirectory = folder, UseShellExecute = false }))
+            {
+                // the usage window waits for its OK; without it SendTo.exe ends at once
+                bool ended = sendTo.WaitForExit(10000);
+                if (!ended)
+                {
+                    sendTo.Kill();
+                }
+
+                Assert.False(ended);
+            }
         }
     }
 }

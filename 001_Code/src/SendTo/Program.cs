@@ -88,6 +88,11 @@ namespace SendTo
                 _servers = _settings.GetServers().ToArray();
                 _recents = _settings.GetRecent();
 
+                if (args.Length == 0)
+                {
+                    throw new Code.Exceptions.HandledException(string.Empty, HandledExceptionType.MissingArguments);
+                }
+
                 ArgumentHandler.ProcessArguments(args);
 
                 if (_isTrayController)

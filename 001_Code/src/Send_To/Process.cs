@@ -347,7 +347,7 @@ namespace SendTo
                             {
                                 if (uploadTask.Job.MailJob != null)
                                 {
-                                    SendMail(uploadTask.Job);
+                                    SendMail(uploadTask.Job, uploadTask.ServerDMO);
                                 }
 
                                 processedUploads.Add(uploadTask.Guid);
@@ -410,13 +410,14 @@ namespace SendTo
         /// Sends the uploaded document of a job to the recipients of its mail job.
         /// </summary>
         /// <param name="job">The job that had been processed</param>
-        private static void SendMail(ProcessJob job)
+        /// <param name="uploadedDMO">The uploaded or unchanged document on the server</param>
+        private static void SendMail(ProcessJob job, DMO uploadedDMO)
         {
             string malformedRecipients = string.Empty;
             string[] recipients = job.MailJob.Recipients;
             foreach (string recipient in recipients)
             {
-                Util.ToLog(string.Format("Process.SendMail() Send [ {0} ] to [ {1} ]", job.MailJob.UploadedDMO, recipient), LogModule.Debug);
+                Util.ToLog(string.Format("Process.SendMail() Send [ {0} ] to [ {1} ]", uploadedDMO, recipient), LogModule.Debug);
 
                 string mailMessage;
                 if (string.IsNullOrEmpty(job.MailJob.Message))
@@ -428,7 +429,7 @@ namespace SendTo
                     mailMessage = job.MailJob.Message;
                 }
 
-                var retval = Program._server.SendExternalDMO(recipient, job.MailJob.Subject, mailMessage, job.MailJob.UploadedDMO.ID, job.MailJob.UploadedDMO.Version, job.DataroomID, job.MailJob.LinkType, job.MailJob.MaxLinkAge);
+                var retval = Program._server.SendExternalDMO(recipient, job.MailJob.Subject, mailMessage, uploadedDMO.ID, uploadedDMO.Version, job.DataroomID, job.MailJob.LinkType, job.MailJob.MaxLinkAge);
                 if (!retval)
                 {
                     malformedRecipients += recipient + "\n";
@@ -590,7 +591,7 @@ namespace SendTo
                 DMO child = localsChildren[count];
                 Util.ToLog(string.Format("Process.CompareLocalTreeToServer() Looking for [ {0} ]", child), LogModule.Debug);
 
-                var reportEntry = new ReportWriter.ReportEntry(child.FullPath, (server == null) ? string.Empty : server.Path, child.IsFolder);
+                var reportEntry = new ReportWriter.ReportEntry(child.FullPath, (server == null) ? string.Empty : server.FullPath, child.IsFolder);
                 child.ReportEntry = reportEntry;
 
                 if (child.DmoType == DmoType.Unknown)
@@ -668,10 +669,10 @@ namespace SendTo
                     {
                         Util.ToLog("Process.CompareLocalTreeToServer() No Change!  No need to update!", LogModule.Debug);
                         SetCurrentDMOCompleted(child);
-                        if (job.MailJob != null)
+                        if (job.MailJob != null && child.DmoType == DmoType.Document)
                         {
                             var uploadAsyncState = new UploadAsyncState(reportEntry, job, child, true);
-                            uploadAsyncState.Job.MailJob.UploadedDMO = serverBrother;
+                            uploadAsyncState.ServerDMO = serverBrother;
                             uploadAsyncState.IsComplete = true;
                             lock (GlobalStatics.PendingUploads)
                             {

@@ -254,8 +254,8 @@ namespace SendTo
                 }
             }
 
-            //--Set DMO in cache, unless it holds only the uploaded document
-            if (bLoadSubTree)
+            //--Set DMO in cache, unless its subtree was not loaded or it holds only the uploaded document
+            if (populateChildren && bLoadSubTree)
                 GlobalStatics.DMOCache[ServerDMO.ID] = ServerDMO;
             _serverDmoRetrieved = true;
         }

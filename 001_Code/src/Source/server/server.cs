@@ -1842,7 +1842,7 @@ namespace SendTo
 
                             if (oUploadAsyncState.Job.MailJob != null)
                             {
-                                ((SendMailJob)oUploadAsyncState.Job.MailJob).UploadedDMO = oUploadedDMO;
+                                oUploadAsyncState.ServerDMO = oUploadedDMO;
                             }
                         }
                         catch (Exception ex)

@@ -125,7 +125,7 @@ namespace SendTo
                     Program._server = CreateServer(args);
                 }
             }
-            catch (HandledException ex) when (ex.HandledExceptionType != HandledExceptionType.ShowHelp)
+            catch (HandledException ex) when (ex.HandledExceptionType != HandledExceptionType.ShowHelp && ex.HandledExceptionType != HandledExceptionType.InstallAborted)
             {
                 throw new Code.Exceptions.ArgumentException(string.IsNullOrEmpty(ex.Message) ? "Invalid arguments" : ex.Message);
             }
