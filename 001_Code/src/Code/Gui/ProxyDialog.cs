@@ -19,7 +19,7 @@ namespace SendTo
 
         public ProxyDialog()
         {
-            _cbAutomatic = new CheckBox { Text = "Automatic", Checked = Program._settings.AutomaticProxy, Location = new Point(120, 12), Size = new Size(220, 20) };
+            _cbAutomatic = new CheckBox { Text = TranslationService.Instance.Translate("Automatic"), Checked = Program._settings.AutomaticProxy, Location = new Point(120, 12), Size = new Size(220, 20) };
             _txtHost = new TextBox { Text = Program._settings.ProxyHost, Location = new Point(120, 40), Size = new Size(220, 20) };
             _txtPort = new TextBox { Text = Program._settings.ProxyPort.ToString(), Location = new Point(120, 68), Size = new Size(80, 20) };
             _txtUsername = new TextBox { Text = Program._settings.ProxyUsername, Location = new Point(120, 96), Size = new Size(220, 20) };
@@ -31,7 +31,7 @@ namespace SendTo
             Controls.AddRange(new Control[]
             {
                 new Label { Text = TranslationService.Instance.Translate("Proxy"), Location = new Point(12, 43), AutoSize = true },
-                new Label { Text = "Port", Location = new Point(12, 71), AutoSize = true },
+                new Label { Text = TranslationService.Instance.Translate("Port"), Location = new Point(12, 71), AutoSize = true },
                 new Label { Text = TranslationService.Instance.Translate("Login"), Location = new Point(12, 99), AutoSize = true },
                 new Label { Text = TranslationService.Instance.Translate("Password"), Location = new Point(12, 127), AutoSize = true },
                 _cbAutomatic, _txtHost, _txtPort, _txtUsername, _txtPassword, btnOK, btnCancel
