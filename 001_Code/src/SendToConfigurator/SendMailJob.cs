@@ -50,12 +50,6 @@ namespace SendTo
         /// </summary>
         /// <value>The maximum age of the link.</value>
         public int MaxLinkAge { get; private set; }
-
-        /// <summary>
-        /// Gets or sets the uploaded DMO.
-        /// </summary>
-        /// <value>The uploaded DMO.</value>
-        public DMO UploadedDMO { get; set; }
         #endregion
     }
 }
