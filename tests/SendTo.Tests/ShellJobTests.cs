@@ -76,6 +76,21 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void UploadsThatFinishTogetherAreEachCountedAndReported()
+        {
+            using (var standIn = new StandIn())
+            {
+                foreach (string name in new[] { "a", "b", "c", "d", "e", "f", "g", "h", "i" })
+                    standIn.LocalFile("six/" + name + ".txt", name);
+                string report = Path.Combine(standIn.Root, "report.xml");
+
+                var run = standIn.Shell(standIn.Login + " /l " + Path.Combine(standIn.Local, "six") + " /t /DR /r " + report);
+                Assert.Contains("10 objects processed: 10 OK, 0 failed", run.Output);
+                Assert.Equal(10, ReportEntries(report).Length);
+            }
+        }
+
+        [Fact]
         public void ReportWithoutXmlEndingIsTransformedToATable()
         {
             using (var standIn = new StandIn())

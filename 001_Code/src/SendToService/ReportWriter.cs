@@ -132,7 +132,9 @@ namespace SendTo
 		}
 
 		public void AddEntry(ReportEntry reportEntry) {
-			_entries.Add(reportEntry);
+			lock (_entries) {
+				_entries.Add(reportEntry);
+			}
 		}
 
 		public void Close() {

@@ -1810,10 +1810,9 @@ namespace SendTo
 
                             oUploadAsyncState.ReportEntry.CloseEntry(TransferStatus.Error, 0, String.Empty, 0, oWorkerArgs.Error.Message);
 
-                            SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed = SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed + 1;
-
                             lock (SendTo.Code.Cache.GlobalStatics.PendingUploads)
                             {
+                                SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed = SendTo.Code.Cache.GlobalStatics.TotalObjectsFailed + 1;
                                 SendTo.Code.Cache.GlobalStatics.PendingUploads.Remove(uploadGuid);
                             }
 
@@ -1832,7 +1831,10 @@ namespace SendTo
                                 oUploadAsyncState.ReportEntry.CloseEntry(TransferStatus.Updated, oUploadAsyncState.LocalChild.Size, oUploadedDMO.Fingerprint, oUploadedDMO.ID, string.Empty);
                             }
 
-                            SendTo.Code.Cache.GlobalStatics.TotalObjectsOk = SendTo.Code.Cache.GlobalStatics.TotalObjectsOk + 1;
+                            lock (SendTo.Code.Cache.GlobalStatics.PendingUploads)
+                            {
+                                SendTo.Code.Cache.GlobalStatics.TotalObjectsOk = SendTo.Code.Cache.GlobalStatics.TotalObjectsOk + 1;
+                            }
 
                             // STATES
                             if (oUploadAsyncState.Job.FreezeUploadedDocuments)
