@@ -89,6 +89,33 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void ExitSendToTrayKeepsTheSettings()
+        {
+            using (var standIn = new StandIn())
+            {
+                StartWithServer(standIn);
+                var tray = new TrayController();
+                tray.Show();
+                using (new DialogDriver(form =>
+                {
+                    if (!form.GetType().Name.Contains("MessageBox"))
+                    {
+                        return false;
+                    }
+
+                    form.BeginInvoke((Action)(() => form.DialogResult = DialogResult.Yes));
+                    return true;
+                }))
+                {
+                    DialogDriver.Control<ToolStripMenuItem>(tray, "exitSendToTrayApplicationToolStripMenuItem").PerformClick();
+                }
+
+                Assert.True(tray.IsDisposed);
+                Assert.Contains(standIn.Url, File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".config", "Evdavex", "sendto.xml")));
+            }
+        }
+
+        [Fact]
         public void DroppedFilesAreUploadedByTheLaunchedProcess()
         {
             using (var standIn = new StandIn())

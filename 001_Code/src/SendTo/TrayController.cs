@@ -245,6 +245,7 @@ namespace SendTo
             }
 
             exitThread = true;
+            notifyIcon.Visible = false;
             this.Close();
 
         }
@@ -298,7 +299,10 @@ namespace SendTo
                 }
             }
 
-            Application.Exit();
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+            {
+                Application.Exit();
+            }
         }
 
         #region Context Menu Items - Refresh Recent & Add New Folder
