@@ -37,6 +37,23 @@ namespace SendTo.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// Answers every message box with the answer; Yes is OK where the box has only that button.
+        /// </summary>
+        public static DialogDriver AnswerMessageBoxes(DialogResult answer)
+        {
+            return new DialogDriver(form =>
+            {
+                if (!form.GetType().Name.Contains("MessageBox"))
+                {
+                    return false;
+                }
+
+                form.BeginInvoke((Action)(() => form.DialogResult = answer == DialogResult.Yes && form.Controls.Count == 1 ? DialogResult.OK : answer));
+                return true;
+            });
+        }
+
         public static T Control<T>(object form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);

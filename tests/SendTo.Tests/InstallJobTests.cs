@@ -24,24 +24,10 @@ namespace SendTo.Tests
             File.Delete(StartupShortcut);
         }
 
-        private static DialogDriver Answer(DialogResult answer)
-        {
-            return new DialogDriver(form =>
-            {
-                if (!form.GetType().Name.Contains("MessageBox"))
-                {
-                    return false;
-                }
-
-                form.BeginInvoke((Action)(() => form.DialogResult = answer == DialogResult.Yes && form.Controls.Count == 1 ? DialogResult.OK : answer));
-                return true;
-            });
-        }
-
         [Fact]
         public void InstallAnsweredYesPutsTheSendToShortcutInPlace()
         {
-            using (Answer(DialogResult.Yes))
+            using (DialogDriver.AnswerMessageBoxes(DialogResult.Yes))
             {
                 Installer.Install();
             }
@@ -54,7 +40,7 @@ namespace SendTo.Tests
         [Fact]
         public void InstallAnsweredNoIsAbortedWithoutShortcut()
         {
-            using (Answer(DialogResult.No))
+            using (DialogDriver.AnswerMessageBoxes(DialogResult.No))
             {
                 var aborted = Assert.Throws<HandledException>(() => ArgumentHandler.ProcessArguments(new[] { "/i" }));
                 Assert.Equal(HandledExceptionType.InstallAborted, aborted.HandledExceptionType);

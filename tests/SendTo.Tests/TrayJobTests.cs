@@ -96,16 +96,7 @@ namespace SendTo.Tests
                 StartWithServer(standIn);
                 var tray = new TrayController();
                 tray.Show();
-                using (new DialogDriver(form =>
-                {
-                    if (!form.GetType().Name.Contains("MessageBox"))
-                    {
-                        return false;
-                    }
-
-                    form.BeginInvoke((Action)(() => form.DialogResult = DialogResult.Yes));
-                    return true;
-                }))
+                using (DialogDriver.AnswerMessageBoxes(DialogResult.Yes))
                 {
                     DialogDriver.Control<ToolStripMenuItem>(tray, "exitSendToTrayApplicationToolStripMenuItem").PerformClick();
                 }
