@@ -62,6 +62,11 @@ namespace SendTo
                     return 1;
                 }
 
+                if ((object)a == null)
+                {
+                    return (object)b == null ? 0 : -1;
+                }
+
                 return string.Compare(a.Name, b.Name, true);
             }
         }

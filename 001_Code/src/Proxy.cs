@@ -37,6 +37,9 @@ namespace SendTo
 
             bool response = Win32Api.WinHttpGetProxyForUrl(hSession, destinationUrl, ref autoProxyOptions, ref proxyInfo);
 
+            // read before the handle is closed, which may set it anew
+            int errorCode = Win32Api.GetLastError();
+
             Win32Api.WinHttpCloseHandle(hSession);
 
             if (response)
@@ -44,7 +47,6 @@ namespace SendTo
                 return proxyInfo.lpszProxy;
             }
 
-            int errorCode = Win32Api.GetLastError();
             Util.ToLog("Proxy.GetProxyForUrlUsingPac( ) Failed Error [ " + errorCode + " ] Reason [ " + WinHttp_GetError(errorCode) + " ]", LogModule.Error); 
 
             return null;

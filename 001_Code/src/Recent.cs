@@ -102,7 +102,8 @@ namespace SendTo
 
         public override int GetHashCode()
         {
-            return 0 + this.System.GetHashCode() + this.ObjectID.GetHashCode();
+            // as Equals: recents of one object on one server are equal, whatever their path text
+            return this.ObjectID.GetHashCode();
         }
 
         public static void AddRecent(Recent oRecent)

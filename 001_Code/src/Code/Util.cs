@@ -255,7 +255,7 @@ namespace SendTo
 			bool bResult = true;
 			sParsedEmail = "NOT-OK";
 
-			Match amatch = Regex.Match(sEmailAddress.Trim(), @"(([a-zA-Z0-9~]{1}@)|(^[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~]{1}[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~\.]*[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~]{1}@))([a-zA-Z0-9\-]+\.)+[a-zA-Z0-9\-]{2,}$");
+			Match amatch = Regex.Match(sEmailAddress.Trim(), @"((^[a-zA-Z0-9~]{1}@)|(^[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~]{1}[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~\.]*[a-zA-Z0-9!#\$%&`'\*+\-/=\?\^_\{|\}~]{1}@))([a-zA-Z0-9\-]+\.)+[a-zA-Z0-9\-]{2,}$");
 
 			if (amatch == null || amatch.ToString() == String.Empty)
 			{
@@ -300,9 +300,9 @@ namespace SendTo
 			String sLabel = String.Empty;
 			bool bHasLabel = false;
 
-			if (tsTime.Hours > 0)
+			if (tsTime.TotalHours >= 1)
 			{
-				sLabel += tsTime.Hours.ToString("00:");
+				sLabel += ((int)tsTime.TotalHours).ToString("00:");
 				bHasLabel = true;
 			}
 
@@ -748,8 +748,9 @@ namespace SendTo
 				stream = Util.GetResourceStream(resource);
 				if (stream != null)
 				{
-					fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write);
-					ReadWriteStream(stream, fs);
+					using (stream)
+					using (fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write))
+						ReadWriteStream(stream, fs);
 				}
 			}
 		}

@@ -80,7 +80,7 @@ namespace SendTo
         private void SetUploadTotalSizeLabel(string value)
         {
             if (_isCanceledByUser) return;
-            if (string.IsNullOrEmpty(value)) return;
+            if (value == null) return;
 
             if (this.InvokeRequired)
             {
@@ -97,7 +97,7 @@ namespace SendTo
         private void SetTotalItemMarq(string value)
         {
             if (_isCanceledByUser) return;
-            if (string.IsNullOrEmpty(value)) return;
+            if (value == null) return;
 
             if (InvokeRequired)
             {
@@ -166,8 +166,11 @@ namespace SendTo
             {
                 try
                 {
-                    imgFileIcon.Image = info.ImageOfCurrentDMO;
-                    if (!imgFileIcon.Visible) imgFileIcon.Visible = true;
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        imgFileIcon.Image = info.ImageOfCurrentDMO;
+                        if (!imgFileIcon.Visible) imgFileIcon.Visible = true;
+                    }));
                 }
                 catch (Exception ex)
                 {

@@ -177,6 +177,7 @@ namespace SendTo
             SyncSettings syncSettings = Program._settings.GetSyncSettings();
 
             syncEnabledCheckBox.Checked = Program._settings.EnableSync;
+            syncEnabledCheckBox_CheckedChanged(syncEnabledCheckBox, EventArgs.Empty);
             syncCustomerLabel.Visible = false;
             syncCustomerComboBox.Visible = false;
 
@@ -199,7 +200,8 @@ namespace SendTo
 
         private void btnProxySettings_Click(object sender, EventArgs e)
         {
-            new ProxyDialog().ShowDialog();
+            using (ProxyDialog proxyDialog = new ProxyDialog())
+                proxyDialog.ShowDialog();
         }
 
         private void InitializeLanguages(TranslationLanguage selectedLanguage)
@@ -313,14 +315,16 @@ namespace SendTo
             List<CachedCustomer> customers = Sync.GetPossibleSyncCustomers();
 
             int preSelected = -1;
+            string selectedCustomer = syncCustomerComboBox.Text;
+            syncCustomerComboBox.Items.Clear();
 
             foreach(CachedCustomer customer in customers)
             {
                 syncCustomerComboBox.Items.Add(customer);
 
-                if (syncCustomerComboBox.Text != string.Empty)
+                if (selectedCustomer != string.Empty)
                 {
-                    if (customer == syncCustomerComboBox.Text)
+                    if (customer == selectedCustomer)
                     {
                         preSelected = syncCustomerComboBox.Items.IndexOf(customer);
                     }
@@ -331,7 +335,7 @@ namespace SendTo
             {
                 syncCustomerComboBox.SelectedIndex = preSelected;
             }
-            else
+            else if (syncCustomerComboBox.Items.Count > 0)
             {
                 syncCustomerComboBox.SelectedIndex = 0;
             }

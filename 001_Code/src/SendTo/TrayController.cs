@@ -192,6 +192,8 @@ namespace SendTo
             Program._settings.Refresh();
             Program._recents = Program._settings.GetRecent();
 
+            while (pnlDropBoxes.Controls.Count > 0)
+                pnlDropBoxes.Controls[0].Dispose();
             pnlDropBoxes.Controls.Clear();
             pnlDropBoxes.Height = 0;
 
@@ -291,7 +293,8 @@ namespace SendTo
             Program._settings.DragDropBoxTop = this.Top;
             Program._settings.DragDropBoxLeft = this.Left;
 
-            if(Sync.SyncTask != null && Sync.ProcessCancelTokenSource != null)
+            // a close that only hides the box leaves the sync and the tray running
+            if(exitThread && Sync.SyncTask != null && Sync.ProcessCancelTokenSource != null)
             {
                 if (Sync.SyncTask.Status == TaskStatus.Running)
                 {
@@ -299,7 +302,7 @@ namespace SendTo
                 }
             }
 
-            if (e.CloseReason != CloseReason.ApplicationExitCall)
+            if (exitThread && e.CloseReason != CloseReason.ApplicationExitCall)
             {
                 Application.Exit();
             }

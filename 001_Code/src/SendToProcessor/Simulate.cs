@@ -85,6 +85,7 @@ namespace SendTo {
                     if (!Program._server.CheckPermissions(target, PermissionBits.CreateSubObject)) {
                         new ReportWriter.ReportEntry(targetDMO.FullPath, target.FullPath, targetDMO.IsFolder).CloseEntry(TransferStatus.Error, 0, string.Empty, job.ServerDmoid, TranslationService.Instance.Translate("NoCreateSubObjectPermissions"));
                         NumberOfErrors++;
+                        continue;
                     }
 
                     var recentPath = Program._server.URLWithoutProtocol + " / " + target.Path;

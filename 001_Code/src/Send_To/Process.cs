@@ -792,7 +792,7 @@ namespace SendTo
             _nameOfCurrentDMO = string.IsNullOrEmpty(fileName) ? "---" : fileName;
             _imageOfCurrentDMO = nextDMOPreview;
             _percentageOfCurrentDMO = uploadPercentage;
-            _totalFilesizeProcessed += bytes;
+            Interlocked.Add(ref _totalFilesizeProcessed, bytes);
 
             if (_currentDMOChanged != null)
             {

@@ -558,7 +558,7 @@ namespace SendTo
             get { return XmlHelpers.GetDouble(m_oSettingsXML, "/config/TrayOpacity", 0.9); }
             set
             {
-                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/TrayOpacity", value.ToString());
+                XmlHelpers.AddSettingToXml(ref m_oSettingsXML, "/config/TrayOpacity", value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 Save();
             }
         }
@@ -762,16 +762,15 @@ namespace SendTo
                 
                 if (!(stream == null))
                 {
-                    m_oSettingsXML.Load(stream);
+                    using (stream)
+                        m_oSettingsXML.Load(stream);
                     m_oSettingsXML.Save(this.SettingsFilepath);
                     return;
                 }
             }
 
-            sr = new FileStream(this.SettingsFilepath, FileMode.Open, FileAccess.Read, FileShare.Read);
-
             int iRetries = 3;
-            int iCount = 1;
+            int iCount = 0;
             
             while (!bSettinsLoaded)
             {
@@ -876,12 +875,16 @@ namespace SendTo
         {
             try
             {
+                // written beside the old file first, so that a failed write leaves the old settings in place
+                string newSettingsFilepath = this.SettingsFilepath + ".new";
+                m_oSettingsXML.Save(newSettingsFilepath);
+
                 if (File.Exists(this.SettingsFilepath))
                 {
                     File.Delete(this.SettingsFilepath);
                 }
 
-                m_oSettingsXML.Save(this.SettingsFilepath);
+                File.Move(newSettingsFilepath, this.SettingsFilepath);
             }
             catch (Exception ex)
             {
@@ -899,9 +902,8 @@ namespace SendTo
 
             try
             {
-                var principalContext = new PrincipalContext(ContextType.Domain);
-                var currentId = WindowsIdentity.GetCurrent();
-
+                using (var principalContext = new PrincipalContext(ContextType.Domain))
+                using (var currentId = WindowsIdentity.GetCurrent())
                 if (currentId != null)
                 {
                     var findIdentityFunctions = new List<Func<string, UserPrincipal>>
@@ -918,7 +920,8 @@ namespace SendTo
 
                     if (userPrincipal != null)
                     {
-                        emailAddress = userPrincipal.EmailAddress.ToLowerInvariant();
+                        using (userPrincipal)
+                            emailAddress = userPrincipal.EmailAddress.ToLowerInvariant();
                     }
                 }
             }

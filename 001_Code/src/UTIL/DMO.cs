@@ -51,7 +51,7 @@ namespace SendTo
                 // put trailing slash if missing
                 if (Path.EndsWith("/") == false)
                 {
-                    Path += " /";
+                    Path += "/";
                 }
             }
 
@@ -252,6 +252,12 @@ namespace SendTo
                 {
                     if (IsFolder)
                     {
+                        if (bFoldersOnly)
+                        {
+                            // not kept: a later call may want the documents too
+                            return Program._server.GetChildren(this, true);
+                        }
+
                         _mChildren = Program._server.GetChildren(this, bFoldersOnly);
                     }
                     else
@@ -285,7 +291,7 @@ namespace SendTo
                 }
             }
 
-            return _mChildren;
+            return bFoldersOnly ? _mChildren.Where(child => child.IsFolder).ToArray() : _mChildren;
         }
 
         public static DMO GetDataroomRootFolder(Dataroom oDataroom)
@@ -556,12 +562,12 @@ namespace SendTo
         {
             if (Name == null)
             {
-                return true;
+                return oDMO.Name == null;
             }
 
             if (oDMO.Name == null)
             {
-                return true;
+                return false;
             }
 
             if (Name.ToLower() != oDMO.Name.ToLower())
@@ -584,7 +590,7 @@ namespace SendTo
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Name == null ? 0 : Name.ToLower().GetHashCode();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace SendTo
 
                 if (l_Node != null)
                 {
-                    Result = Convert.ToDouble(l_Node.InnerText);
+                    Result = Convert.ToDouble(l_Node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch { }

@@ -72,10 +72,18 @@ namespace SendTo
         {
             if (Program._servers == null || Program._servers.Length == 0)
             {
-                new ServerDialog().ShowDialog(this);
+                ShowServerDialog();
             }
 
             FillServers();
+        }
+
+        private DialogResult ShowServerDialog()
+        {
+            using (var serverDialog = new ServerDialog())
+            {
+                return serverDialog.ShowDialog(this);
+            }
         }
 
         private void FillServers()
@@ -156,7 +164,7 @@ namespace SendTo
         private void Tree_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             TreeNodeTag tag = ((TreeNodeForScreenReader)e.Node).TreeNodeTag;
-            if (tag.TreeNodeType == NodeType.CreateNewServer && new ServerDialog().ShowDialog(this) == DialogResult.OK)
+            if (tag.TreeNodeType == NodeType.CreateNewServer && ShowServerDialog() == DialogResult.OK)
             {
                 FillServers();
             }

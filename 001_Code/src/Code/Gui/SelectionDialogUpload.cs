@@ -195,16 +195,19 @@ namespace SendTo
 
                 String strSignature = String.Empty;
 
-                if (mProperties[recent.Server.URLWithoutProtocol] != null)
-                    strSignature = (String)mProperties[recent.Server.URLWithoutProtocol];
-                else
+                lock (mProperties)
                 {
-                    strSignature = (String)recent.Server.GerUserSignature(recent.DataroomID);
-                    mProperties[recent.Server.URLWithoutProtocol] = strSignature;
-                }
+                    if (mProperties[recent.Server.URLWithoutProtocol] != null)
+                        strSignature = (String)mProperties[recent.Server.URLWithoutProtocol];
+                    else
+                    {
+                        strSignature = (String)recent.Server.GerUserSignature(recent.DataroomID);
+                        mProperties[recent.Server.URLWithoutProtocol] = strSignature;
+                    }
 
-                if (!String.IsNullOrEmpty(strSignature))
-                    signature = strSignature.Replace("\n", "\r\n");
+                    if (!String.IsNullOrEmpty(strSignature))
+                        signature = strSignature.Replace("\n", "\r\n");
+                }
 
                 if (SignitureRetrieved != null)
                     SignitureRetrieved();
@@ -250,6 +253,15 @@ namespace SendTo
         {
             try
             {
+                if (InvokeRequired)
+                {
+                    // the worker's update runs on the UI thread; a form closed meanwhile has nothing left to update
+                    try { this.Invoke(new MethodInvoker(UpdateLinkOptions)); }
+                    catch (ObjectDisposedException) { }
+                    catch (InvalidOperationException) { }
+                    return;
+                }
+
                 if (!String.IsNullOrEmpty(txtRecipients.Text))
                 {
                     EnableLinkExpires();
@@ -436,6 +448,10 @@ namespace SendTo
 
                 if (!string.IsNullOrEmpty(txtRecipients.Text))
                 {
+                    // still loading is not a failure: wait for it, letting its updates of this form through
+                    while (threadGetLinkInformation != null && !threadGetLinkInformation.Join(50))
+                        Application.DoEvents();
+
                     if (!isLinkInformationLoaded)
                     {
                         MessageBox.Show(TranslationService.Instance.Translate("UnableToGetLinkInfo").Replace("%path%", GetSelectedRecentFromCBBox().System), "Contoso Send To", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
@@ -524,19 +540,22 @@ namespace SendTo
 
         private void btnOptions_Click(object sender, EventArgs e)
         {
-            new OptionsDialog().ShowDialog();
+            using (OptionsDialog dlgOptions = new OptionsDialog())
+                dlgOptions.ShowDialog();
         }
 
         private void btnTo_Click(object sender, EventArgs e)
         {
-            AddRecipientDialog dlgAddRecipient = new AddRecipientDialog();
-            dlgAddRecipient.ShowDialog();
+            using (AddRecipientDialog dlgAddRecipient = new AddRecipientDialog())
+            {
+                dlgAddRecipient.ShowDialog();
 
-            if (dlgAddRecipient.Recipients == null)
-                return;
+                if (dlgAddRecipient.Recipients == null)
+                    return;
 
-            foreach (string recipient in dlgAddRecipient.Recipients)
-                txtRecipients.Text = txtRecipients.Text + recipient + ";";
+                foreach (string recipient in dlgAddRecipient.Recipients)
+                    txtRecipients.Text = txtRecipients.Text + recipient + ";";
+            }
         }
         #endregion
 
@@ -699,9 +718,12 @@ namespace SendTo
 
         private void txtRecipients_TextChanged(object sender, EventArgs e)
         {
-            txtRecipients.Text = txtRecipients.Text.Replace("\r", ";").Replace("\n", String.Empty);
-            txtRecipients.SelectionStart = txtRecipients.TextLength;
-            txtRecipients.ScrollToCaret();
+            if (txtRecipients.Text.IndexOfAny(new[] { '\r', '\n' }) >= 0)
+            {
+                txtRecipients.Text = txtRecipients.Text.Replace("\r", ";").Replace("\n", String.Empty);
+                txtRecipients.SelectionStart = txtRecipients.TextLength;
+                txtRecipients.ScrollToCaret();
+            }
             UpdateOptionsPanels();
         }
 

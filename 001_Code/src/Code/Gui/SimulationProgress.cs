@@ -12,6 +12,7 @@ namespace SendTo
     {
         private bool _isCanceledByUser;
         private bool _closeOnShown;
+        private readonly object _closeLock = new object();
 
         public SimulationProgress()
         {
@@ -26,10 +27,15 @@ namespace SendTo
             this.SetTitle("Simulate");
             Shown += (sender, e) =>
             {
-                if (_closeOnShown)
+                lock (_closeLock)
                 {
-                    CloseDialog();
+                    if (!_closeOnShown)
+                    {
+                        return;
+                    }
                 }
+
+                CloseDialog();
             };
         }
 
@@ -45,10 +51,14 @@ namespace SendTo
         {
             if (_isCanceledByUser) return;
 
-            if (!IsHandleCreated)
+            // checked and set under the lock that Shown reads it under, so that a request made while the handle is created is not lost
+            lock (_closeLock)
             {
-                _closeOnShown = true;
-                return;
+                if (!IsHandleCreated)
+                {
+                    _closeOnShown = true;
+                    return;
+                }
             }
 
             if (InvokeRequired)

@@ -114,7 +114,7 @@ private static void ParseSessionKey(string sSessionKey, out Guid guidKey, out by
 
     if (iBytes.Count < 48)
     {
-        throw new ArgumentException("sSessionKey", "Session Key is not complete");
+        throw new ArgumentException("Session Key is not complete", "sSessionKey");
     }
 
     abIV = new byte[16];

@@ -20,8 +20,7 @@ namespace SendTo
 		private string _displayName = null;
 		private string _fileName = null;
 		private ShGetFileInfoConstants _flags = ShGetFileInfoConstants.SHGFI_ICON | ShGetFileInfoConstants.SHGFI_DISPLAYNAME |
-												ShGetFileInfoConstants.SHGFI_TYPENAME | ShGetFileInfoConstants.SHGFI_ATTRIBUTES |
-												ShGetFileInfoConstants.SHGFI_EXETYPE;
+												ShGetFileInfoConstants.SHGFI_TYPENAME | ShGetFileInfoConstants.SHGFI_ATTRIBUTES;
 
 		private Icon _shellIcon = null;
 		private string _typeName = null;
@@ -35,6 +34,9 @@ namespace SendTo
 
 		[DllImport("kernel32", EntryPoint = "GetLastError")]
 		private static extern int GetLastError();
+
+		[DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+		private static extern int DestroyIcon(IntPtr iconHandle);
 
 		[DllImport("shell32", EntryPoint = "SHGetFileInfo")]
 		private static extern int SHGetFileInfo(string pszPath, int dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
@@ -214,7 +216,9 @@ namespace SendTo
 			{
 				if (shinfo.hIcon != System.IntPtr.Zero)
 				{
-					ShellIcon = Icon.FromHandle(shinfo.hIcon);
+					// FromHandle does not own the handle: keep a copy and destroy the shell's icon
+					ShellIcon = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+					DestroyIcon(shinfo.hIcon);
 				}
 				else
 				{

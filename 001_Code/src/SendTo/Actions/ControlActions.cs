@@ -130,7 +130,8 @@ namespace SendTo
                     break;
             }
 
-            return oServerDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK;
+            using (oServerDialog)
+                return oServerDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK;
         }
         public static void ViewDMOInWebBrowser(DMO oDMO, Server oServer)
         {      

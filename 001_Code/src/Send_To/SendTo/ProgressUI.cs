@@ -28,11 +28,12 @@ namespace SendTo
 
             var processCancelTokenSource = new CancellationTokenSource();
 
+            // the dialog exists before the simulation can complete and close it
+            s_SimulationProgress = new SimulationProgress();
+
             s_runProcessTask = new Task(Simulate.RunSimulation, processCancelTokenSource.Token);
             s_runProcessTask.Start();
 
-            s_SimulationProgress = new SimulationProgress();
-            
             //-- Open simulation ui instead of process ui.
             s_SimulationProgress.FormClosing += (sender, e) =>
             {
@@ -50,6 +51,8 @@ namespace SendTo
                 }
             };
             s_SimulationProgress.ShowDialog();
+            s_SimulationProgress.Dispose();
+            processCancelTokenSource.Dispose();
             return s_wasCanceledByUser;
         }
 

@@ -106,7 +106,9 @@ namespace SendTo
                 HashBlock(this, aBuffer, 0, iRead);
             }
 
-            return (byte[])FinalizeHash(this);
+            var aHash = (byte[])FinalizeHash(this);
+            Initialize();
+            return aHash;
         }
 
         /// <summary>
@@ -131,7 +133,9 @@ namespace SendTo
         public byte[] ComputeHash(byte[] aBuffer, int iOffset, int iCount)
         {
             HashBlock(this, aBuffer, iOffset, iCount);
-            return (byte[])FinalizeHash(this);
+            var aHash = (byte[])FinalizeHash(this);
+            Initialize();
+            return aHash;
         }
 
         /// <summary>

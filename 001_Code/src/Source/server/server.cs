@@ -604,7 +604,9 @@ namespace SendTo
                                       res.HasFlag(ServiceConnectionResult.ApiFailureNoServiceSession) ||
                                       res.HasFlag(ServiceConnectionResult.ApiFailureSessionInvalid) ||
                                       res.HasFlag(ServiceConnectionResult.ApiFailureTransportFailed))
-                                     ? LoginFailureReasons.CertificateLoginFailed
+                                     ? (this.LoginMethod == LoginMethods.UsernamePassword ? LoginFailureReasons.PasswordLoginFailed
+                                        : this.LoginMethod == LoginMethods.SAML ? LoginFailureReasons.SamlLoginFailed
+                                        : LoginFailureReasons.CertificateLoginFailed)
                                      : LoginFailureReasons.APICallFailed;
 
                     Util.ToLog(string.Concat("Server.Login( )  Failed Cause [ ", eFailureReason, " ] Connection result [ ", connectionResultMessage, " ]"), LogModule.Error);
@@ -612,7 +614,7 @@ namespace SendTo
             }
             catch (System.ServiceModel.Security.MessageSecurityException msex)
             {
-                Util.ToLog("Server.Login( ) Login failed: " + msex.InnerException.Message, LogModule.Error);
+                Util.ToLog("Server.Login( ) Login failed: " + (msex.InnerException ?? msex).Message, LogModule.Error);
                 IsConnected = false;
 
                 switch (this.LoginMethod)
@@ -700,12 +702,14 @@ namespace SendTo
                 userMessage = "SMS: " + userMessage;
             }
 
-            SMSLoginDialog oDlg = new SMSLoginDialog(this);
-            oDlg.LabMessages.Text = oDlg.LabMessages.Text + userMessage;
-
-            if (oDlg.ShowDialog() != DialogResult.Cancel)
+            using (SMSLoginDialog oDlg = new SMSLoginDialog(this))
             {
-                return oDlg.TxtSMSPIN.Text;
+                oDlg.LabMessages.Text = oDlg.LabMessages.Text + userMessage;
+
+                if (oDlg.ShowDialog() != DialogResult.Cancel)
+                {
+                    return oDlg.TxtSMSPIN.Text;
+                }
             }
 
             return null;
@@ -819,21 +823,22 @@ namespace SendTo
 
             if (!this.RememberPassword && this.Password == null)
             {
-                PasswordDialog oDlg = new PasswordDialog();
-
-                if (oDlg.ShowDialog() == DialogResult.Cancel)
+                using (PasswordDialog oDlg = new PasswordDialog())
                 {
-                    throw new Exception("Password Login Failed!");
-                }
-                else
-                {
-                    this.Password = SecurityUtil.GetSecureString(oDlg._txtFolderName.Text);
-                    if (oDlg._cbRememberPassword.Checked)
+                    if (oDlg.ShowDialog() == DialogResult.Cancel)
                     {
-                        this.RememberPassword = true;
+                        throw new Exception("Password Login Failed!");
+                    }
+                    else
+                    {
+                        this.Password = SecurityUtil.GetSecureString(oDlg._txtFolderName.Text);
+                        if (oDlg._cbRememberPassword.Checked)
+                        {
+                            this.RememberPassword = true;
 
-                        Program._settings.UpdateServerXML();
-                        Program._settings.Save();
+                            Program._settings.UpdateServerXML();
+                            Program._settings.Save();
+                        }
                     }
                 }
             }
@@ -1521,6 +1526,9 @@ namespace SendTo
                     {
                         try
                         {
+                            // a retried chunk is written again from its start
+                            fileStream.Position = offset;
+
                             var downloadItemRequest = new DownloadItemRequest
                             {
                                 Parameters = new DownloadItemParameters
@@ -1556,6 +1564,11 @@ namespace SendTo
                                         fileStream.Write(record, 0, bytesRead);
                                         bytesWritten += bytesRead;
                                     }
+                                    else
+                                    {
+                                        // the content ended before the chunk: the chunk failed
+                                        throw new EndOfStreamException();
+                                    }
                                 }
                             }
 
@@ -1582,7 +1595,7 @@ namespace SendTo
                     Util.ToLog("Server.Download(); File Length [ " + lFileSize + "] File written to [ " + sLocalPath + " ]", LogModule.Debug);
                 }
 
-                oDMO = this.GetDMO(requestedObject.ID);
+                oDMO = this.GetDMO(requestedObject.ID) ?? requestedObject;
 
                 if (oDMO != null && oDMO.ContentModifiedUTC > DateTime.MinValue)
                 {

@@ -58,7 +58,7 @@ namespace SendTo
                 SyncTask = new Task(RunSync, ProcessCancelTokenSource.Token);
             }
 
-            if (!BIsSyncRunning)
+            if (!BIsSyncRunning && SyncTask.Status == TaskStatus.Created)
             {
                 SyncTask.Start();
             }

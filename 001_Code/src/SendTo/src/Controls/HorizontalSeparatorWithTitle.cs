@@ -89,7 +89,7 @@ namespace SendTo.Controls
             this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 1));
             this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 9));
             this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle());
-            this.tableLayoutPanel1.Controls.Add(panBottom, 0, 3);
+            this.tableLayoutPanel1.Controls.Add(panBottom, 1, 3);
             this.tableLayoutPanel1.Controls.Add(panTop, 1, 1);
             this.tableLayoutPanel1.Controls.Add(labTitle, 0, 0);
             this.tableLayoutPanel1.SetRowSpan(labTitle, 5);

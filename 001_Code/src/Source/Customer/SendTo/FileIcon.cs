@@ -25,8 +25,7 @@ namespace SendTo
 			_flags = ShGetFileInfoConstants.SHGFI_ICON|
 				ShGetFileInfoConstants.SHGFI_DISPLAYNAME|
 				ShGetFileInfoConstants.SHGFI_TYPENAME|
-				ShGetFileInfoConstants.SHGFI_ATTRIBUTES|
-				ShGetFileInfoConstants.SHGFI_EXETYPE;
+				ShGetFileInfoConstants.SHGFI_ATTRIBUTES;
 		}
 		public FileIcon (string fileName, ShGetFileInfoConstants flags)
 		{  
@@ -110,7 +109,7 @@ namespace SendTo
 			IntPtr lpSource,
 			int dwMessageId,
 			int dwLanguageId,  
-			string lpBuffer,
+			System.Text.StringBuilder lpBuffer,
 			uint nSize,
 			int argumentsLength);
 		[DllImport("kernel32")]
@@ -132,7 +131,7 @@ namespace SendTo
 			{
 				int err = GetLastError();
 				Console.WriteLine("Error "+err);
-				string text = new String('\0',256);
+				System.Text.StringBuilder text = new System.Text.StringBuilder(256);
 				int num = FormatMessage(0x000001000+0x200,IntPtr.Zero,err,0,text,256,0);
 				Console.WriteLine("Len "+num+ " text "+text);
 			}
@@ -140,7 +139,9 @@ namespace SendTo
 			{
 				if((IntPtr) 0 != shinfo.hIcon)
 				{
-					_shellIcon=System.Drawing.Icon.FromHandle(shinfo.hIcon);
+					// FromHandle does not own the handle: keep a copy and destroy the shell's icon
+					_shellIcon=(Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
+					DestroyIcon(shinfo.hIcon);
 				}
 				_typeName = shinfo.szTypeName;
 				_displayName = shinfo.szDisplayName;

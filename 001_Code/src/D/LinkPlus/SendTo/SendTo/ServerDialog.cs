@@ -68,6 +68,8 @@ namespace SendTo
                 {
                     components.Dispose();
                 }
+
+                toolTip.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -706,7 +708,7 @@ namespace SendTo
             // Check whether the API version of the server is supported.
             if (errorMessageText == null)
             {
-                if (!(new Version(newServer.APIVersion).Major > 2 || (new Version(newServer.APIVersion).Minor > 10 || new Version(newServer.APIVersion).Revision >= 15)))
+                if (new Version(newServer.APIVersion) < new Version(2, 10, 15))
                 {
                     errorMessageText = $"{TranslationService.Instance.Translate("IncompatibleAPIVersion")}: {newServer.APIVersion}";
                 }

@@ -49,8 +49,9 @@ namespace SendTo
             _storeIdentifier = string.Empty;
 
             //try to create store or open it if exist
-            _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
-                (RegistryKey)GetCurrentUsersTokenStore().CreateSubKey(GetTokenStoreKeyName());
+            using (RegistryKey tokenStore = GetCurrentUsersTokenStore())
+                _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
+                    (RegistryKey)tokenStore.CreateSubKey(GetTokenStoreKeyName());
         }
 
         /// <summary>
@@ -68,8 +69,9 @@ namespace SendTo
             _storeIdentifier = storeIdentifier;
 
             //try to create store or open it if exist
-            _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
-                (RegistryKey)GetCurrentUsersTokenStore().CreateSubKey(GetTokenStoreKeyName());
+            using (RegistryKey tokenStore = GetCurrentUsersTokenStore())
+                _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
+                    (RegistryKey)tokenStore.CreateSubKey(GetTokenStoreKeyName());
         }
 
         /// <summary>
@@ -167,7 +169,9 @@ namespace SendTo
             byte[] tokenByteArray = ConvertTokenToByteArray(token);
             
             //Create and open a registry key to store in subkey of this->_currentUsersTokenStore
-            _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = GetCurrentUsersTokenStore().CreateSubKey(GetTokenStoreKeyName());
+            _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys.Close();
+            using (RegistryKey tokenStore = GetCurrentUsersTokenStore())
+                _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = tokenStore.CreateSubKey(GetTokenStoreKeyName());
 
             //store byteArray into registry
             _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys.SetValue(((int) token.TokenType).ToString(), tokenByteArray);
