@@ -2,7 +2,7 @@
 // library (stubs/Vendor) on 127.0.0.1:  mono DataroomServer.exe <port> <data folder>
 // The data folder holds:
 //   server.xml    users and dataroom settings, written by hand, e.g.
-//                 <server>
+//                 <server apiversion="3.0.0">   (the API version it reports; 3.0.0 when left out)
 //                   <user id="1" name="alice" password="secret" email="alice@example.com" certserial="0A1B" signature="Alice" denycreate="DR/ReadOnly" />
 //                   <dataroom name="DR" pin="false" versioning="Manual" minlink="Externals" original="true" brainmark="true" edit="false" />
 //                 </server>
@@ -200,7 +200,7 @@ namespace DataroomServer
 
             string sessionKey = NewKey();
             sessions[sessionKey] = new Session { User = user };
-            return new SessionInfo { UserID = int.Parse(user.GetAttribute("id")), APIVersion = "3.0.0", BDRSVersion = "8.0.0.0", Key = sessionKey };
+            return new SessionInfo { UserID = int.Parse(user.GetAttribute("id")), APIVersion = config.DocumentElement.HasAttribute("apiversion") ? config.DocumentElement.GetAttribute("apiversion") : "3.0.0", BDRSVersion = "8.0.0.0", Key = sessionKey };
         }
 
         private byte[] Call(string call, System.Collections.Specialized.NameValueCollection query, byte[] body, Session session, HttpListenerResponse response)

@@ -62,10 +62,12 @@ namespace SendTo.Tests
             form.BeginInvoke(action);
         }
 
-        [Fact]
-        public void ServerDialogLogsInAndStoresTheServer()
+        [Theory]
+        [InlineData("3.0.0")]
+        [InlineData("2.10.15")]
+        public void ServerDialogLogsInAndStoresTheServer(string apiVersion)
         {
-            using (var standIn = new StandIn())
+            using (var standIn = new StandIn(StandIn.ServerXml.Replace("<server>", "<server apiversion=\"" + apiVersion + "\">")))
             {
                 using (var dialog = new ServerDialog())
                 using (new DialogDriver(form =>
@@ -80,6 +82,14 @@ namespace SendTo.Tests
                         return true;
                     }
 
+                    if (form.GetType().Name.Contains("MessageBox"))
+                    {
+                        // a refusal: the dialog is closed without a server
+                        Later(form, () => form.DialogResult = DialogResult.OK);
+                        Later(dialog, dialog.Close);
+                        return true;
+                    }
+
                     return false;
                 }))
                 {
@@ -90,7 +100,7 @@ namespace SendTo.Tests
                 Assert.Equal(standIn.Url, stored.URLWithoutProtocol);
                 Assert.Equal("alice", stored.UserLogin);
                 Assert.Equal("secret", SecurityUtil.GetStringFromSecure(stored.Password));
-                Assert.Equal("3.0.0", Program._servers.Single().APIVersion);
+                Assert.Equal(apiVersion, Program._servers.Single().APIVersion);
             }
         }
 

@@ -61,6 +61,36 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void SeparatorLinesStandBesideTheirTitles()
+        {
+            int topLine = 0, bottomLine = -1;
+            ShowOptions(dialog =>
+            {
+                var separator = DialogDriver.Control<HorizontalSeparatorWithTitle>(dialog, "sep1");
+                topLine = DialogDriver.Control<Panel>(separator, "panTop").Left;
+                bottomLine = DialogDriver.Control<Panel>(separator, "panBottom").Left;
+            });
+
+            Assert.True(topLine > 0);
+            Assert.Equal(topLine, bottomLine);
+        }
+
+        [Fact]
+        public void GetCustomersWithoutServersLeavesTheListEmpty()
+        {
+            Exception failure = null;
+            ShowOptions(dialog =>
+            {
+                var tabs = DialogDriver.Control<TabControl>(dialog, "optionsTabControl");
+                tabs.SelectedTab = tabs.TabPages[1];
+                DialogDriver.Control<CheckBox>(dialog, "syncEnabledCheckBox").Checked = true;
+                failure = Record.Exception(DialogDriver.Control<Button>(dialog, "syncGetCustomersButton").PerformClick);
+            });
+
+            Assert.Null(failure);
+        }
+
+        [Fact]
         public void GermanChangesTheTextsOfTheDialogs()
         {
             ShowOptions(dialog =>

@@ -61,11 +61,56 @@ namespace SendTo.Tests
         [InlineData("bob@example.com; Carol <carol@example.org>", true)]
         [InlineData("bob@example", false)]
         [InlineData("bob@example.com, not an address", false)]
+        [InlineData("Bob Smith bob@example.com", false)]
         [InlineData(";", false)]
         public void RecipientListsAreCheckedAddressByAddress(string recipients, bool valid)
         {
             string[] parsed;
             Assert.Equal(valid, Util.AreEmailAddressesValid(out parsed, recipients));
+        }
+
+        [Fact]
+        public void TheSameDataHasTheSameCrcEachTime()
+        {
+            var crc = new CRC32();
+            byte[] data = System.Text.Encoding.ASCII.GetBytes("123456789");
+            byte[] first = crc.ComputeHash(data);
+
+            Assert.Equal(first, crc.ComputeHash(data));
+            Assert.Equal(first, crc.ComputeHash(new MemoryStream(data)));
+        }
+
+        [Fact]
+        public void SettingsBrieflyLockedByAnotherInstanceAreReadOnTheRetry()
+        {
+            using (var locked = new FileStream(Program._settings.SettingsFilepath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                System.Threading.Tasks.Task.Delay(300).ContinueWith(t => locked.Dispose());
+                Assert.Equal(Program._settings.ReportPath, new Settings().ReportPath);
+            }
+        }
+
+        [Fact]
+        public void ServerFoldersListAllTheirChildrenAfterAFoldersOnlyListing()
+        {
+            using (var standIn = new StandIn())
+            {
+                Directory.CreateDirectory(Path.Combine(standIn.Data, "DR", "sub"));
+                File.WriteAllText(Path.Combine(standIn.Data, "DR", "doc.txt"), "doc");
+                var server = new Server(standIn.Url, "alice", SecurityUtil.GetSecureString("secret"), false);
+                Assert.Equal(LoginFailureReasons.None, server.Login());
+                Program._server = server;
+                server.GetDatarooms(false);
+                DMO root = DMO.GetDataroomRootFolder(server.GetDataroom("DR"));
+
+                Assert.Equal(new[] { "sub" }, root.GetChildren(true).Select(c => c.Name));
+                Assert.Equal(new[] { "doc.txt", "sub" }, root.GetChildren().Select(c => c.Name).OrderBy(n => n));
+
+                // the dataroom root has no name, and is no duplicate of every other object
+                DMO fakeRoot = DMO.CreateFakeServerRoot(root);
+                fakeRoot.AddChild(root.GetChildren()[0]);
+                Assert.Equal(2, fakeRoot.GetChildren().Length);
+            }
         }
 
         [Fact]

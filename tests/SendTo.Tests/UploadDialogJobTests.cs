@@ -115,6 +115,48 @@ namespace SendTo.Tests
         }
 
         [Fact]
+        public void OkWhileTheLinkInformationLoadsWaitsForIt()
+        {
+            using (var standIn = StartWithServerAndRecent())
+            {
+                Program._servers[0].GetDatarooms(false);
+                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
+                Program._recents = new[] { new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true) };
+                Program._jobs = new[] { new ProcessJob { LocalPath = standIn.LocalFile("now.txt", "now") } };
+                Form selection = null;
+                bool messageShown = false;
+
+                using (new DialogDriver(form =>
+                {
+                    if (form is SelectionDialogUpload)
+                    {
+                        selection = form;
+                        DialogDriver.Control<TextBox>(form, "txtMessage").Text = "Message";
+
+                        // the recipient starts loading the link information, and OK comes at once
+                        DialogDriver.Control<TextBox>(form, "txtRecipients").Text = "bob@example.com";
+                        return Click(form, "btnOK");
+                    }
+
+                    if (form.GetType().Name.Contains("MessageBox"))
+                    {
+                        messageShown = true;
+                        form.BeginInvoke((Action)(() => form.DialogResult = DialogResult.OK));
+                        selection.BeginInvoke((Action)selection.Close);
+                        return true;
+                    }
+
+                    return false;
+                }))
+                {
+                    Assert.True((bool)DialogDriver.Call(typeof(Program), "ShowSelectionDialog"));
+                }
+
+                Assert.False(messageShown);
+            }
+        }
+
+        [Fact]
         public void SimulateFromTheDialogShowsTheNumberOfErrors()
         {
             using (var standIn = StartWithServerAndRecent())
@@ -156,6 +198,24 @@ namespace SendTo.Tests
                 Assert.Equal("Simulation complete: 1 errors.", simulationText);
                 Assert.False(File.Exists(Path.Combine(standIn.Data, "DR", "sim", "bad#name.txt")));
             }
+        }
+
+        [Fact]
+        public void ASimulationThatEndsAtOnceClosesItsDialog()
+        {
+            StandIn.UseFreshSettings();
+            Program._hasUi = true;
+            Program._jobs = new ProcessJob[0];
+            Program._report = new ReportWriter("example.com", "SIMULATE");
+
+            // nothing answers the dialog: only the simulation's end closes it, long before the driver's deadline
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            using (new DialogDriver(form => false))
+            {
+                Assert.False((bool)DialogDriver.Call(typeof(ProgressUI), "InitSimulationWithUI"));
+            }
+
+            Assert.True(watch.Elapsed < TimeSpan.FromMinutes(1));
         }
 
         [Fact]
