@@ -197,6 +197,7 @@ namespace SendTo.Tests
 
                 Assert.Equal("Simulation complete: 1 errors.", simulationText);
                 Assert.False(File.Exists(Path.Combine(standIn.Data, "DR", "sim", "bad#name.txt")));
+                Assert.Equal(standIn.Url + " / /DR", Program._recents.Single().System);
             }
         }
 

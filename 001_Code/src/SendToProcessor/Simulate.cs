@@ -88,7 +88,7 @@ namespace SendTo {
                         continue;
                     }
 
-                    var recentPath = Program._server.URLWithoutProtocol + " / " + target.Path;
+                    var recentPath = Program._server.URLWithoutProtocol + " / " + target.FullPath;
 
                     if (Program._recents != null) {
                         Recent.AddRecent(new Recent(recentPath, job.ServerDmoid, job.DataroomID, true));
