@@ -24,6 +24,16 @@ namespace SendTo.Tests
             return standIn;
         }
 
+        /// <summary>
+        /// The root folder of the stand-in's dataroom DR as a recent target.
+        /// </summary>
+        private static Recent DataroomRootRecent(StandIn standIn)
+        {
+            Program._servers[0].GetDatarooms(false);
+            Dataroom dataroom = Program._servers[0].GetDataroom("DR");
+            return new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true);
+        }
+
         private static bool Click(Form form, string button)
         {
             form.BeginInvoke((Action)DialogDriver.Control<Button>(form, button).PerformClick);
@@ -93,9 +103,7 @@ namespace SendTo.Tests
                 string docs = Path.GetDirectoryName(standIn.LocalFile("docs/a.txt", "a"));
                 string single = standIn.LocalFile("single.txt", "single");
                 Assert.Equal(0, standIn.Shell(standIn.Login + " /l " + docs + " /l " + single + " /t /DR").ExitCode);
-                Program._servers[0].GetDatarooms(false);
-                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
-                var recent = new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true);
+                var recent = DataroomRootRecent(standIn);
                 Program._jobs = new[] { new ProcessJob { LocalPath = docs }, new ProcessJob { LocalPath = single } };
                 GlobalStatics.DMOCache.Clear();
 
@@ -119,9 +127,7 @@ namespace SendTo.Tests
         {
             using (var standIn = StartWithServerAndRecent())
             {
-                Program._servers[0].GetDatarooms(false);
-                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
-                Program._recents = new[] { new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true) };
+                Program._recents = new[] { DataroomRootRecent(standIn) };
                 Program._jobs = new[] { new ProcessJob { LocalPath = standIn.LocalFile("now.txt", "now") } };
                 Form selection = null;
                 bool messageShown = false;
@@ -161,9 +167,7 @@ namespace SendTo.Tests
         {
             using (var standIn = StartWithServerAndRecent())
             {
-                Program._servers[0].GetDatarooms(false);
-                Dataroom dataroom = Program._servers[0].GetDataroom("DR");
-                Program._recents = new[] { new Recent(standIn.Url + " / /DR", dataroom.RootFolderID, dataroom.ID, true) };
+                Program._recents = new[] { DataroomRootRecent(standIn) };
                 standIn.LocalFile("sim/bad#name.txt", "x");
                 Program._jobs = new[] { new ProcessJob { LocalPath = Path.Combine(standIn.Local, "sim") } };
                 string simulationText = null;
