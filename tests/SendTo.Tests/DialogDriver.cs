@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace SendTo.Tests
 {
     /// <summary>
-    /// Answers the dialogs that open on the test's thread, as a user would: each visible form is handed to the
+    /// Answers the dialogs that open on the test's thread, as a user would: each visible form with a window is handed to the
     /// answer until it returns true; after two minutes every form is closed, so that a test fails instead of hanging.
     /// Needs a display (the tests run under xvfb-run).
     /// </summary>
@@ -21,7 +21,18 @@ namespace SendTo.Tests
             DateTime deadline = DateTime.Now.AddMinutes(2);
             timer.Tick += (sender, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToList())
+                List<Form> forms;
+                try
+                {
+                    forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.IsHandleCreated && !answered.Contains(f)).ToList();
+                }
+                catch (InvalidOperationException)
+                {
+                    // a form opened or closed on another thread meanwhile; the next tick sees it
+                    return;
+                }
+
+                foreach (Form form in forms)
                 {
                     if (DateTime.Now > deadline)
                     {

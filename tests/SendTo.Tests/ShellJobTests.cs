@@ -196,8 +196,10 @@ namespace SendTo.Tests
         {
             using (var standIn = new StandIn(StandIn.ServerXml.Replace("signature=", "certserial=\"0A0B0B0A\" signature=")))
             {
-                standIn.Run("openssl", "req -x509 -newkey rsa:2048 -keyout key.pem -out cert.pem -days 2 -nodes -set_serial 0x0A0B0B0A -subj \"/CN=Alice Test\"");
-                standIn.Run("openssl", "pkcs12 -export -in cert.pem -inkey key.pem -out alice.pfx -passout pass:pw -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
+                // a fixed key: mono's store loses the private key of some keys, such as those whose private exponent is a byte short
+                string key = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "alice.key.pem");
+                standIn.Run("openssl", "req -x509 -key \"" + key + "\" -out cert.pem -days 2 -set_serial 0x0A0B0B0A -subj \"/CN=Alice Test\"");
+                standIn.Run("openssl", "pkcs12 -export -in cert.pem -inkey \"" + key + "\" -out alice.pfx -passout pass:pw -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
                 standIn.Run("certmgr", "-add -c -p pw My alice.pfx");
 
                 var run = standIn.Shell("/s " + standIn.Url + " /certissuer Alice /certname Alice /l " + standIn.LocalFile("a.txt", "a") + " /t /DR");
