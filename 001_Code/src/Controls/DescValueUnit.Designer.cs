@@ -20,24 +20,24 @@ namespace SendTo.Controls
 
         public string Description
         {
-            get { return ztjpT7qRwH.Text; }
-            set { ztjpT7qRwH.Text = value; }
+            get { return labDescription.Text; }
+            set { labDescription.Text = value; }
         }
         public string Value
         {
-            get { return Vk2p36v599.Text; }
-            set { Vk2p36v599.Text = value; }
+            get { return txt.Text; }
+            set { txt.Text = value; }
         }
         public string Unit
         {
-            get { return up8ppkcInb.Text; }
-            set { up8ppkcInb.Text = value; }
+            get { return labUnit.Text; }
+            set { labUnit.Text = value; }
         }
 
         public new string AccessibleName
         {
-            get { return Vk2p36v599.AccessibleName; }
-            set { Vk2p36v599.AccessibleName = value; }
+            get { return txt.AccessibleName; }
+            set { txt.AccessibleName = value; }
         }
 
         public new Size Size
@@ -53,9 +53,9 @@ namespace SendTo.Controls
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (HXppOmJrJ6 != null))
+            if (disposing && (components != null))
             {
-                HXppOmJrJ6.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -67,69 +67,69 @@ namespace SendTo.Controls
         /// </summary>
         void InitializeComponent()
         {
-            this.B8nplxPDmP = new System.Windows.Forms.TableLayoutPanel();
-            this.up8ppkcInb = new System.Windows.Forms.Label();
-            this.ztjpT7qRwH = new System.Windows.Forms.Label();
-            this.Vk2p36v599 = new System.Windows.Forms.TextBox();
-            this.B8nplxPDmP.SuspendLayout();
+            this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
+            this.labUnit = new System.Windows.Forms.Label();
+            this.labDescription = new System.Windows.Forms.Label();
+            this.txt = new System.Windows.Forms.TextBox();
+            this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
             // 
             // tableLayoutPanel1
             // 
-            this.B8nplxPDmP.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.B8nplxPDmP.ColumnCount = 3;
-            this.B8nplxPDmP.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 100F));
-            this.B8nplxPDmP.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.B8nplxPDmP.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 75F));
-            this.B8nplxPDmP.Controls.Add(this.up8ppkcInb, 2, 0);
-            this.B8nplxPDmP.Controls.Add(this.ztjpT7qRwH, 0, 0);
-            this.B8nplxPDmP.Controls.Add(this.Vk2p36v599, 1, 0);
-            this.B8nplxPDmP.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.B8nplxPDmP.Location = new System.Drawing.Point(0, 0);
-            this.B8nplxPDmP.Name = "tableLayoutPanel1";
-            this.B8nplxPDmP.RowCount = 1;
-            this.B8nplxPDmP.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.B8nplxPDmP.Size = new System.Drawing.Size(250, 21);
-            this.B8nplxPDmP.TabIndex = 0;
+            this.tableLayoutPanel1.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.tableLayoutPanel1.ColumnCount = 3;
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 100F));
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 75F));
+            this.tableLayoutPanel1.Controls.Add(this.labUnit, 2, 0);
+            this.tableLayoutPanel1.Controls.Add(this.labDescription, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.txt, 1, 0);
+            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
+            this.tableLayoutPanel1.Name = "tableLayoutPanel1";
+            this.tableLayoutPanel1.RowCount = 1;
+            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel1.Size = new System.Drawing.Size(250, 21);
+            this.tableLayoutPanel1.TabIndex = 0;
             // 
             // labUnit
             // 
-            this.up8ppkcInb.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.up8ppkcInb.Location = new System.Drawing.Point(178, 0);
-            this.up8ppkcInb.Name = "labUnit";
-            this.up8ppkcInb.Size = new System.Drawing.Size(69, 21);
-            this.up8ppkcInb.TabIndex = 0;
-            this.up8ppkcInb.Text = "unit";
-            this.up8ppkcInb.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.labUnit.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.labUnit.Location = new System.Drawing.Point(178, 0);
+            this.labUnit.Name = "labUnit";
+            this.labUnit.Size = new System.Drawing.Size(69, 21);
+            this.labUnit.TabIndex = 0;
+            this.labUnit.Text = "unit";
+            this.labUnit.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // labDescription
             // 
-            this.ztjpT7qRwH.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.ztjpT7qRwH.Location = new System.Drawing.Point(3, 0);
-            this.ztjpT7qRwH.Name = "labDescription";
-            this.ztjpT7qRwH.Size = new System.Drawing.Size(94, 21);
-            this.ztjpT7qRwH.TabIndex = 0;
-            this.ztjpT7qRwH.Text = "desc";
-            this.ztjpT7qRwH.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.labDescription.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.labDescription.Location = new System.Drawing.Point(3, 0);
+            this.labDescription.Name = "labDescription";
+            this.labDescription.Size = new System.Drawing.Size(94, 21);
+            this.labDescription.TabIndex = 0;
+            this.labDescription.Text = "desc";
+            this.labDescription.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // txt
             // 
-            this.Vk2p36v599.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.Vk2p36v599.Location = new System.Drawing.Point(100, 0);
-            this.Vk2p36v599.Margin = new System.Windows.Forms.Padding(0);
-            this.Vk2p36v599.Name = "txt";
-            this.Vk2p36v599.Size = new System.Drawing.Size(75, 20);
-            this.Vk2p36v599.TabIndex = 1;
+            this.txt.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.txt.Location = new System.Drawing.Point(100, 0);
+            this.txt.Margin = new System.Windows.Forms.Padding(0);
+            this.txt.Name = "txt";
+            this.txt.Size = new System.Drawing.Size(75, 20);
+            this.txt.TabIndex = 1;
             // 
             // DescValueUnit
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.B8nplxPDmP);
+            this.Controls.Add(this.tableLayoutPanel1);
             this.Name = "DescValueUnit";
             this.Size = new System.Drawing.Size(250, 21);
-            this.B8nplxPDmP.ResumeLayout(false);
-            this.B8nplxPDmP.PerformLayout();
+            this.tableLayoutPanel1.ResumeLayout(false);
+            this.tableLayoutPanel1.PerformLayout();
             this.ResumeLayout(false);
 
         }

@@ -13,12 +13,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.HRyl8c1UoG;
+                EventHandler eventHandler = this.gotFocusEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.HRyl8c1UoG, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.gotFocusEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -26,12 +26,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.HRyl8c1UoG;
+                EventHandler eventHandler = this.gotFocusEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.HRyl8c1UoG, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.gotFocusEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -44,12 +44,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.dadlZPAw8m;
+                EventHandler eventHandler = this.handleCreatedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.dadlZPAw8m, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.handleCreatedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -57,12 +57,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.dadlZPAw8m;
+                EventHandler eventHandler = this.handleCreatedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.dadlZPAw8m, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.handleCreatedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -75,12 +75,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.YHjlsSEXtu;
+                EventHandler eventHandler = this.handleDestroyedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.YHjlsSEXtu, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.handleDestroyedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -88,12 +88,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.YHjlsSEXtu;
+                EventHandler eventHandler = this.handleDestroyedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.YHjlsSEXtu, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.handleDestroyedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -106,12 +106,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.y5RlNXvYP0;
+                EventHandler eventHandler = this.helpRequestedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.y5RlNXvYP0, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.helpRequestedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -119,12 +119,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.y5RlNXvYP0;
+                EventHandler eventHandler = this.helpRequestedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.y5RlNXvYP0, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.helpRequestedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -137,12 +137,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.c5wlJfjg5q;
+                EventHandler eventHandler = this.imeModeChangedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.c5wlJfjg5q, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.imeModeChangedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -150,12 +150,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.c5wlJfjg5q;
+                EventHandler eventHandler = this.imeModeChangedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.c5wlJfjg5q, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.imeModeChangedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -168,12 +168,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.W1Tl5oHkZ2;
+                EventHandler eventHandler = this.invalidatedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.W1Tl5oHkZ2, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.invalidatedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -181,12 +181,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.W1Tl5oHkZ2;
+                EventHandler eventHandler = this.invalidatedEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.W1Tl5oHkZ2, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.invalidatedEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -199,12 +199,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.RJHlUtE8cd;
+                EventHandler eventHandler = this.keyDownEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.RJHlUtE8cd, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyDownEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -212,12 +212,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.RJHlUtE8cd;
+                EventHandler eventHandler = this.keyDownEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.RJHlUtE8cd, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyDownEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -230,12 +230,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.MbTlexx81Q;
+                EventHandler eventHandler = this.keyPressEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.MbTlexx81Q, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyPressEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -243,12 +243,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.MbTlexx81Q;
+                EventHandler eventHandler = this.keyPressEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.MbTlexx81Q, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyPressEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -261,12 +261,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.OM8ltXSI5s;
+                EventHandler eventHandler = this.keyUpEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.OM8ltXSI5s, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyUpEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -274,12 +274,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.OM8ltXSI5s;
+                EventHandler eventHandler = this.keyUpEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.OM8ltXSI5s, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.keyUpEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -292,12 +292,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.y9jlMVTbQe;
+                EventHandler eventHandler = this.layoutEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Combine(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.y9jlMVTbQe, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.layoutEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }
@@ -305,12 +305,12 @@ namespace SendTo.Controls
             {
                 EventHandler comparand;
                 EventHandler eventHandler2;
-                EventHandler eventHandler = this.y9jlMVTbQe;
+                EventHandler eventHandler = this.layoutEvent;
                 do
                 {
                     comparand = eventHandler;
                     eventHandler2 = (EventHandler)Delegate.Remove(comparand, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.y9jlMVTbQe, eventHandler2, comparand);
+                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.layoutEvent, eventHandler2, comparand);
                 }
                 while (eventHandler != comparand);
             }

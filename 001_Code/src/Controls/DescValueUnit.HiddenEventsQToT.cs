@@ -8,71 +8,71 @@ namespace SendTo.Controls
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler QueryAccessibilityHelp
         {
-            add { AddHandler(ref Cf8lntxd2N, value); }
-            remove { RemoveHandler(ref Cf8lntxd2N, value); }
+            add { AddHandler(ref queryAccessibilityHelpEvent, value); }
+            remove { RemoveHandler(ref queryAccessibilityHelpEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler QueryContinueDrag
         {
-            add { AddHandler(ref tlXlrguhUf, value); }
-            remove { RemoveHandler(ref tlXlrguhUf, value); }
+            add { AddHandler(ref queryContinueDragEvent, value); }
+            remove { RemoveHandler(ref queryContinueDragEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler RegionChanged
         {
-            add { AddHandler(ref oO1lKVInFD, value); }
-            remove { RemoveHandler(ref oO1lKVInFD, value); }
+            add { AddHandler(ref regionChangedEvent, value); }
+            remove { RemoveHandler(ref regionChangedEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler Resize
         {
-            add { AddHandler(ref I5VlzLPsJ4, value); }
-            remove { RemoveHandler(ref I5VlzLPsJ4, value); }
+            add { AddHandler(ref resizeEvent, value); }
+            remove { RemoveHandler(ref resizeEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler RightToLeftChanged
         {
-            add { AddHandler(ref Ac7piEKmfP, value); }
-            remove { RemoveHandler(ref Ac7piEKmfP, value); }
+            add { AddHandler(ref rightToLeftChangedEvent, value); }
+            remove { RemoveHandler(ref rightToLeftChangedEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler Scroll
         {
-            add { AddHandler(ref AUwpdCJYei, value); }
-            remove { RemoveHandler(ref AUwpdCJYei, value); }
+            add { AddHandler(ref scrollEvent, value); }
+            remove { RemoveHandler(ref scrollEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler SizeChanged
         {
-            add { AddHandler(ref RDApwhAmFT, value); }
-            remove { RemoveHandler(ref RDApwhAmFT, value); }
+            add { AddHandler(ref sizeChangedEvent, value); }
+            remove { RemoveHandler(ref sizeChangedEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler StyleChanged
         {
-            add { AddHandler(ref jstp25jaoL, value); }
-            remove { RemoveHandler(ref jstp25jaoL, value); }
+            add { AddHandler(ref styleChangedEvent, value); }
+            remove { RemoveHandler(ref styleChangedEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler SystemColorsChanged
         {
-            add { AddHandler(ref TkJpEJ6kNV, value); }
-            remove { RemoveHandler(ref TkJpEJ6kNV, value); }
+            add { AddHandler(ref systemColorsChangedEvent, value); }
+            remove { RemoveHandler(ref systemColorsChangedEvent, value); }
         }
 
         [Obsolete("Hide base class stuff", true)]
         public new event EventHandler TabIndexChanged
         {
-            add { AddHandler(ref CGgpHpqOce, value); }
-            remove { RemoveHandler(ref CGgpHpqOce, value); }
+            add { AddHandler(ref tabIndexChangedEvent, value); }
+            remove { RemoveHandler(ref tabIndexChangedEvent, value); }
         }
 
         private static void AddHandler(ref EventHandler field, EventHandler value)
