@@ -10,7 +10,6 @@ namespace SendTo
         /// <summary>
         /// Construct a CRC-32 hash algorithm
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CRC32() : this(DefaultPolynomial)
         {
         }
@@ -19,7 +18,6 @@ namespace SendTo
         /// Construct a CRC-32 hash algorithm
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CRC32(uint iPolynomial) : this(iPolynomial, true)
         {
         }
@@ -29,7 +27,6 @@ namespace SendTo
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
         /// <param name="bCacheTable">Whether to keep the table for other instances</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CRC32(uint iPolynomial, bool bCacheTable)
         {
             _crc32Table = (uint[])GetTableEntry(_tableCache, iPolynomial);
@@ -50,7 +47,6 @@ namespace SendTo
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
         /// <returns>A crc32 table filled with hash results</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static uint[] BuildCRC32Table(uint iPolynomial)
         {
             var aTable = new uint[256];
@@ -84,7 +80,6 @@ namespace SendTo
         /// <param name="oTable">The collection</param>
         /// <param name="oKey">The key</param>
         /// <returns>An object with the stored value from the collection</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetTableEntry(object oTable, object oKey)
         {
             return ((System.Collections.Hashtable)oTable)[oKey];
@@ -95,7 +90,6 @@ namespace SendTo
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
         /// <returns>The crc32 table</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object CreateTable(uint iPolynomial)
         {
             return BuildCRC32Table(iPolynomial);
@@ -107,7 +101,6 @@ namespace SendTo
         /// <param name="oTable">The collection</param>
         /// <param name="oKey">The key</param>
         /// <param name="oValue">The object to store in teh collection</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetTableEntry(object oTable, object oKey, object oValue)
         {
             ((System.Collections.Hashtable)oTable)[oKey] = oValue;
@@ -117,7 +110,6 @@ namespace SendTo
         /// Initializes the input HashAlgorithm instance
         /// </summary>
         /// <param name="oAlgorithm">The input HashAlgorithm instance</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InitializeHash(object oAlgorithm)
         {
             ((System.Security.Cryptography.HashAlgorithm)oAlgorithm).Initialize();
@@ -128,7 +120,6 @@ namespace SendTo
         /// </summary>
         /// <param name="oTable">The Hashtable to wrap</param>
         /// <returns>The synchronized Hashtable</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object SynchronizeTable(object oTable)
         {
             return System.Collections.Hashtable.Synchronized((System.Collections.Hashtable) oTable);

@@ -30,7 +30,6 @@ namespace SendTo
         /// </summary>
         public static uint DefaultPolynomial
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return 0x04c11db7;
@@ -40,7 +39,6 @@ namespace SendTo
         /// <summary>
         /// Sets the hash size to 32 bits
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected CRC32Base()
         {
             HashSizeValue = 32;
@@ -49,7 +47,6 @@ namespace SendTo
         /// <summary>
         /// Resets the current CRC value
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Initialize()
         {
             _crc = _allOnes;
@@ -61,7 +58,6 @@ namespace SendTo
         /// <param name="aBuffer">The data</param>
         /// <param name="iOffset">The offset of the first byte</param>
         /// <param name="iCount">The number of bytes</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void HashCore(System.Byte[] aBuffer, int iOffset, int iCount)
         {
             for (var i = iOffset; i < iOffset + iCount; i++)
@@ -76,7 +72,6 @@ namespace SendTo
         /// Returns the final CRC value
         /// </summary>
         /// <returns>The CRC as four bytes, most significant first</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override byte[] HashFinal()
         {
             var aHash = new System.Byte[4];
@@ -95,7 +90,6 @@ namespace SendTo
         /// </summary>
         /// <param name="oInputStream">The stream to read</param>
         /// <returns>The CRC</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public byte[] ComputeHash(System.IO.Stream oInputStream)
         {
             var aBuffer = new byte[4096];
@@ -116,7 +110,6 @@ namespace SendTo
         /// </summary>
         /// <param name="aBuffer">The data</param>
         /// <returns>The CRC</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public byte[] ComputeHash(byte[] aBuffer)
         {
             return ComputeHash(aBuffer, 0, aBuffer.Length);
@@ -129,7 +122,6 @@ namespace SendTo
         /// <param name="iOffset">The offset of the first byte</param>
         /// <param name="iCount">The number of bytes</param>
         /// <returns>The CRC</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public byte[] ComputeHash(byte[] aBuffer, int iOffset, int iCount)
         {
             HashBlock(this, aBuffer, iOffset, iCount);
@@ -145,7 +137,6 @@ namespace SendTo
         /// <param name="aBuffer">The data</param>
         /// <param name="iOffset">The offset of the first byte</param>
         /// <param name="iCount">The number of bytes</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void HashBlock(object oAlgorithm, object aBuffer, int iOffset, int iCount)
         {
             ((CRC32Base)oAlgorithm).HashCore((byte[])aBuffer, iOffset, iCount);
@@ -159,7 +150,6 @@ namespace SendTo
         /// <param name="iOffset">The offset in the buffer</param>
         /// <param name="iCount">The maximum number of bytes</param>
         /// <returns>The number of bytes read</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int ReadStream(object oStream, object aBuffer, int iOffset, int iCount)
         {
             return ((System.IO.Stream) oStream).Read((byte[])aBuffer, iOffset, iCount);
@@ -170,7 +160,6 @@ namespace SendTo
         /// </summary>
         /// <param name="oAlgorithm">The Hash Algorithm that is used</param>
         /// <returns>A byte array representing the final hash</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object FinalizeHash(object oAlgorithm)
         {
             return ((CRC32Base) oAlgorithm).HashFinal();

@@ -21,7 +21,6 @@ namespace SendTo
         /// <param name="oFileInfo">The file from which to create the document fingerprint</param>
         /// <param name="aCRC">A byte array containing the checksum</param>
         /// <param name="aReflectedCRC">A byte array containing the reflected checksum</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Create(System.IO.FileInfo oFileInfo, out byte[] aCRC, out byte[] aReflectedCRC)
         {
             using (var oFileStream = (System.IO.FileStream) OpenFile(oFileInfo.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
@@ -56,7 +55,6 @@ namespace SendTo
         /// <param name="aBytes">A byte array containing the checksum</param>
         /// <param name="bReflected">The state for which indicates whether the CheckSum is reflected or not</param>
         /// <returns>A byte representing the final CheckSum</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static byte CalculateCheckSum(byte[] aBytes, bool bReflected)
         {
             if (aBytes == null)
@@ -92,7 +90,6 @@ namespace SendTo
         /// <param name="aCRC">A byte array containing the checksum</param>
         /// <param name="bReflected">The state for which indicates whether the CheckSum is reflected or not</param>
         /// <returns>A string representing the hexadecimal value of the CRC</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string FormatFingerprint(byte[] aCRC, bool bReflected)
         {
             if (aCRC == null)
@@ -131,7 +128,6 @@ namespace SendTo
         /// <param name="sFingerprint">The formatted fingerprint</param>
         /// <param name="bReflected">The reflected state</param>
         /// <returns>The checksum bytes, or null if no fingerprint is given</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static byte[] Create(string sFingerprint, out bool bReflected)
         {
             if (IsNullOrEmpty(sFingerprint))
@@ -162,7 +158,6 @@ namespace SendTo
         /// <param name="eAccess">The access</param>
         /// <param name="eShare">The sharing options</param>
         /// <returns>The resulting stream</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object OpenFile(object sPath, System.IO.FileMode eMode, System.IO.FileAccess eAccess, System.IO.FileShare eShare)
         {
             return System.IO.File.Open((string) sPath, eMode, eAccess, eShare);
@@ -173,7 +168,6 @@ namespace SendTo
         /// </summary>
         /// <param name="oStream">The stream</param>
         /// <returns>The current position</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static long GetPosition(object oStream)
         {
             return ((System.IO.Stream) oStream).Position;
@@ -186,7 +180,6 @@ namespace SendTo
         /// <param name="lOffset">The offset</param>
         /// <param name="eOrigin">The reference point of the offset</param>
         /// <returns>The new position</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static long Seek(object oStream, long lOffset, System.IO.SeekOrigin eOrigin)
         {
             return ((System.IO.Stream) oStream).Seek(lOffset, eOrigin);
@@ -198,7 +191,6 @@ namespace SendTo
         /// <param name="oAlgorithm">The hash algorithm</param>
         /// <param name="oStream">The stream</param>
         /// <returns>The hash</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ComputeStreamHash(object oAlgorithm, object oStream)
         {
             return ((System.Security.Cryptography.HashAlgorithm) oAlgorithm).ComputeHash((System.IO.Stream) oStream);
@@ -209,7 +201,6 @@ namespace SendTo
         /// </summary>
         /// <param name="sText">The string</param>
         /// <returns>The upper case string</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ToUpper(object sText)
         {
             return ((System.String) sText).ToUpper();
@@ -221,7 +212,6 @@ namespace SendTo
         /// <param name="sFirst">One string reference</param>
         /// <param name="sSecond">Another string reference</param>
         /// <returns>A string reference that is the product of the concatenation</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object Concat(object sFirst, object sSecond)
         {
             return string.Concat((System.String) sFirst, (System.String) sSecond);
@@ -232,7 +222,6 @@ namespace SendTo
         /// </summary>
         /// <param name="sText">The string</param>
         /// <returns>The length of the string</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetLength(object sText)
         {
             return ((System.String) sText).Length;
@@ -243,7 +232,6 @@ namespace SendTo
         /// </summary>
         /// <param name="sText">The string to test.</param>
         /// <returns>true if the value parameter is null or an empty string (""); otherwise, false</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool IsNullOrEmpty(object sText)
         {
             return System.String.IsNullOrEmpty((System.String) sText);
@@ -257,7 +245,6 @@ namespace SendTo
         /// <param name="sOldValue">A string to be replaced</param>
         /// <param name="sNewValue">A string to replace all occurrences of oldValue.</param>
         /// <returns>The resulting string</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object Replace(object sText, object sOldValue, object sNewValue)
         {
             return ((System.String) sText).Replace((System.String) sOldValue, (System.String) sNewValue);
@@ -270,7 +257,6 @@ namespace SendTo
         /// <param name="sValue">The string to convert</param>
         /// <param name="iBase">The base for the conversion</param>
         /// <returns>The converted byte</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static byte ToByte(object sValue, int iBase)
         {
             return System.Convert.ToByte((System.String) sValue, iBase);
@@ -281,7 +267,6 @@ namespace SendTo
         /// </summary>
         /// <param name="aArray">The array to initialize with the given data</param>
         /// <param name="hField">The data</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InitializeArray(object aArray, System.RuntimeFieldHandle hField)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.InitializeArray((System.Array)aArray, hField);

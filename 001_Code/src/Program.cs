@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
-using System.Runtime.CompilerServices;
 using BrainloopClientLibrary.BrainloopServices;
 using SendTo.Code.Delegates;
 using SendTo.Code.Cache;
@@ -34,11 +33,10 @@ namespace SendTo
         public static string _applicationVersion;
         private static string hardwareKey;
 
-        public static string OS { [MethodImpl(MethodImplOptions.NoInlining)]get { return Environment.OSVersion.ToString(); } }
+        public static string OS { get { return Environment.OSVersion.ToString(); } }
 
         public static string HardwareKey
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (hardwareKey == null)
@@ -167,7 +165,6 @@ namespace SendTo
             ReportSuccess(Util.GetTimeSpanAsString(DateTime.Now - start, false));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ProcessJobsDMOCollection(Form window, Recent RecentAndTargetApp, string sReportPath, string[] asSendToRecipients, string sMailSubject, 
             string sMailMessage, SendLinkType sendlinktype, int daysValidthenUpload, bool blnFreezeFiles)
         {
@@ -217,7 +214,6 @@ namespace SendTo
         /// <summary>
         /// Prepares the jobs for a simulated upload and shows its result.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ProcessJobsDmoSimulationCollection(Form window, Recent RecentDmo, string sReportPath)
         {
             if (RecentDmo == null)
@@ -265,7 +261,6 @@ namespace SendTo
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void AddRecipientsToRecents(Recent recent, Action<IEnumerable<Recent>, Recent> logServerEventFunction)
         {
             List<Recent> recentList = new List<Recent>();
@@ -277,14 +272,12 @@ namespace SendTo
             logServerEventFunction(_recents, recent);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void RemoveRecipientsFromRecents(Recent recent, Action<IEnumerable<Recent>, Recent> logServerEventFunction)
         {
             _recents = ControlActions.RemoveRecent(recent);
             logServerEventFunction(_recents, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ReadURLsFromRegistry(Settings settings)
         {
             List<string> urls = new List<string>();
@@ -332,13 +325,11 @@ namespace SendTo
             return registryViews;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void UpdateProcessDialog(ProgressDialog progressDialog)
         {
             progressDialog.UpdateProgressDialog(Process.GetRunJobsInformation());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ReportSuccess(string sDuration)
         {
             string message = string.Empty;

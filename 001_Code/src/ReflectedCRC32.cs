@@ -10,7 +10,6 @@ namespace SendTo
         /// <summary>
         /// Construct a CRC-32 hash algorithm using the default polynomial
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ReflectedCRC32() : this(GetDefaultPolynomial())
         {
         }
@@ -19,7 +18,6 @@ namespace SendTo
         /// Construct a CRC-32 hash algorithm
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ReflectedCRC32(uint iPolynomial) : this(iPolynomial, true)
         {
         }
@@ -29,7 +27,6 @@ namespace SendTo
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
         /// <param name="bCacheTable">Whether to keep the table for other instances</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ReflectedCRC32(uint iPolynomial, bool bCacheTable)
         {
             _crc32Table = (uint[])GetTableEntry(_tableCache, iPolynomial);
@@ -50,7 +47,6 @@ namespace SendTo
         /// </summary>
         /// <param name="iPolynomial">The polynomial to use</param>
         /// <returns>A crc32 table filled with hash results</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected static uint[] BuildCRC32Table(uint iPolynomial)
         {
             var aCRC32Table = new uint[256];
@@ -83,7 +79,6 @@ namespace SendTo
         /// <param name="iValue">The input value</param>
         /// <param name="iBits">The range</param>
         /// <returns>The reflected value</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static uint Reflect(uint iValue, int iBits)
         {
             var iSource = iValue;
@@ -110,7 +105,6 @@ namespace SendTo
         /// Returns the default polynomial
         /// </summary>
         /// <returns>The default CRC-32 polynomial</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static uint GetDefaultPolynomial()
         {
             return DefaultPolynomial;
@@ -122,7 +116,6 @@ namespace SendTo
         /// <param name="oTable">The collection</param>
         /// <param name="oKey">The key</param>
         /// <returns>An object with the stored value from the collection</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetTableEntry(object oTable, object oKey)
         {
             return ((System.Collections.Hashtable)oTable)[oKey];
@@ -134,7 +127,6 @@ namespace SendTo
         /// <param name="oTable">The collection</param>
         /// <param name="oKey">The key</param>
         /// <param name="oValue">The object to store in teh collection</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetTableEntry(object oTable, object oKey, object oValue)
         {
             ((System.Collections.Hashtable)oTable)[oKey] = oValue;
@@ -144,7 +136,6 @@ namespace SendTo
         /// Initializes the input HashAlgorithm instance
         /// </summary>
         /// <param name="oAlgorithm">The input HashAlgorithm instance</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InitializeHash(object oAlgorithm)
         {
             ((System.Security.Cryptography.HashAlgorithm)oAlgorithm).Initialize();
@@ -156,7 +147,6 @@ namespace SendTo
         /// <param name="iValue">The input value</param>
         /// <param name="iBits">The range</param>
         /// <returns>The reflected value</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static uint ReflectBits(uint iValue, int iBits)
         {
             return Reflect(iValue, iBits);
@@ -167,7 +157,6 @@ namespace SendTo
         /// </summary>
         /// <param name="oTable">The Hashtable to wrap</param>
         /// <returns>The synchronized Hashtable</returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object SynchronizeTable(object oTable)
         {
             return System.Collections.Hashtable.Synchronized((System.Collections.Hashtable) oTable);

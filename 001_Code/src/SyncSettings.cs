@@ -38,8 +38,7 @@ namespace SendTo
             Minutes = minutes;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
+        public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
         {
             string strLocalFolder;
             int intMinutes;
@@ -67,7 +66,6 @@ public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
 
         public XmlDocument XML
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 XmlDocument oXmlDocument = new XmlDocument();
@@ -92,57 +90,46 @@ public static SyncSettings GetSyncSettings(XmlNode oSyncSettingsNode)
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool AlwaysTrue() {
             return true;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool AlwaysFalse() {
             return false;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object SelectNode(object node, object xpath) {
             return ((System.Xml.XmlNode) node).SelectSingleNode( (string) xpath);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetInnerText(object node) {
             return ((System.Xml.XmlNode) node).InnerText;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int ToInt32(object value) {
             return System.Convert.ToInt32( (string) value);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object CreateElement(object document, object name) {
             return ((System.Xml.XmlDocument) document).CreateElement( (string) name);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object AppendChild(object parent, object child) {
             return ((System.Xml.XmlNode) parent).AppendChild((System.Xml.XmlNode) child);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetRecentXml(object recent) {
             return ((Recent) recent).XML;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetDocumentElement(object document) {
             return ((System.Xml.XmlDocument) document).DocumentElement;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ImportNode(object document, object node, bool deep) {
             return ((System.Xml.XmlDocument) document).ImportNode((System.Xml.XmlNode) node, deep);
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetInnerText(object node, object text) {
             ((System.Xml.XmlNode) node).InnerText = (string) text;
         }

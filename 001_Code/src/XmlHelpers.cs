@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Xml;
 
 namespace SendTo
 {
     public static class XmlHelpers
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void RemoveNode(ref XmlDocument document, string xmlPath)
         {
             XmlNode oNode = GetNode(ref document, xmlPath);
@@ -15,7 +13,6 @@ namespace SendTo
             oNode.ParentNode.RemoveChild(oNode);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string[] GetStringArray(XmlDocument document, string xmlPath, string[] Default)
         {
             string[] Result = null;
@@ -39,7 +36,6 @@ namespace SendTo
             return Result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetInt(XmlDocument document, string xmlPath, int Default)
         {
             int Result = 0;
@@ -58,7 +54,6 @@ namespace SendTo
             return Result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static double GetDouble(XmlDocument document, string xmlPath, double Default)
         {
             double Result = 0;
@@ -78,13 +73,11 @@ namespace SendTo
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetString(XmlDocument document, string xmlPath)
         {
             return GetString(document, xmlPath, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetString(XmlDocument document, string xmlPath, string Default)
         {
             string Result = null;
@@ -103,7 +96,6 @@ namespace SendTo
             return Result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetBool(XmlDocument document, string xmlPath, bool Default)
         {
             bool Result = false;
@@ -137,13 +129,11 @@ namespace SendTo
             return Result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddSettingToXml(ref XmlDocument document, string xmlPath, string value)
         {
             GetNode(ref document, xmlPath).InnerText = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddSettingArrayToXml(ref XmlDocument document, string xmlPath, string elementName, IEnumerable<string> sValues)
         {
             XmlNode xmlNode = GetNode(ref document, xmlPath);
@@ -154,7 +144,6 @@ namespace SendTo
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static XmlNode GetNode(ref XmlDocument document, string xmlPath)
         {
             XmlNode oNode = null;

@@ -25,7 +25,6 @@ namespace SendTo.Code.Cache
         /// <value>All dmos.</value>
         public static Hashtable DMOCache
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return dmoCache;
@@ -36,33 +35,30 @@ namespace SendTo.Code.Cache
         /// Gets or sets the total filesize to process during GetTree.
         /// </summary>
         /// <value>The filesize of the tree total.</value>
-        public static long GetTreeTotalFilesizeToProcess { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        get
-            {
- return totalFilesize; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-set { totalFilesize = value; } }
+        public static long GetTreeTotalFilesizeToProcess
+        {
+            get { return totalFilesize; }
+            set { totalFilesize = value; }
+        }
 
         /// <summary>
         /// Gets or sets the total objects to process (file + folder).
         /// </summary>
         /// <value>Total Objects to process</value>
-        public static int TotalObjectsToProcess { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        get
-            {
- return totalObjectsToProcess; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-set { totalObjectsToProcess = value; } }
+        public static int TotalObjectsToProcess
+        {
+            get { return totalObjectsToProcess; }
+            set { totalObjectsToProcess = value; }
+        }
 
         /// <summary>
         /// Gets the total objects (folder + files) processed.
         /// </summary>
         public static int TotalObjectsProcessed
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
- return TotalObjectsOk + TotalObjectsFailed;
+                return TotalObjectsOk + TotalObjectsFailed;
             }
         }
 
@@ -70,23 +66,21 @@ set { totalObjectsToProcess = value; } }
         /// Gets or sets the total objects ok.
         /// </summary>
         /// <value>The total objects ok.</value>
-        public static int TotalObjectsOk { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        get
-            {
- return totalObjectsOk; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-set { totalObjectsOk = value; } }
+        public static int TotalObjectsOk
+        {
+            get { return totalObjectsOk; }
+            set { totalObjectsOk = value; }
+        }
 
         /// <summary>
         /// Gets or sets the total objects failed.
         /// </summary>
         /// <value>The total objects failed.</value>
-        public static int TotalObjectsFailed { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        get
-            {
- return totalObjectsFailed; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-set { totalObjectsFailed = value; } }
+        public static int TotalObjectsFailed
+        {
+            get { return totalObjectsFailed; }
+            set { totalObjectsFailed = value; }
+        }
 
         public static readonly Hashtable PendingUploads = new Hashtable();
 

@@ -33,7 +33,6 @@ namespace SendTo.Code.Services
         /// Gets the user agent that was passed with the API requests.
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static string getProductVersion()
         {
             var versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
@@ -50,7 +49,6 @@ namespace SendTo.Code.Services
         /// <param name="password"></param>
         /// <param name="certificatePinningOption"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ServiceConnection GetConnection(string serverurl, string username, SecureString password, CertificatePinningOption certificatePinningOption)
         {
             Uri serverUri;
@@ -76,7 +74,6 @@ namespace SendTo.Code.Services
         /// <param name="username"></param>
         /// <param name="certificatePinningOption"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ServiceConnection GetConnection(string serverurl, string username, CertificatePinningOption certificatePinningOption)
         {
             Uri serverUri;
@@ -104,7 +101,6 @@ namespace SendTo.Code.Services
         /// </summary>
         /// <param name="connection"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static string getAssertionToken(ServiceConnection connection)
         {
             string samlToken = null;
@@ -151,7 +147,6 @@ namespace SendTo.Code.Services
         /// <param name="certificate"></param>
         /// <param name="certificatePinningOption"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ServiceConnection GetConnection(string serverurl, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, CertificatePinningOption certificatePinningOption)
         {
             Uri serverUri;

@@ -12,7 +12,6 @@ namespace SendTo.Code.Services
         /// </summary>
         /// <param name="settings"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static WebProxy GetProxy(ISettings settings)
         {
             WebProxy proxy;

@@ -7,7 +7,6 @@ namespace SendTo.Code.Process.Clean
         /// <summary>
         /// Cleans the tree - removes empty folders, failed ones...
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void CleanTree()
         {
             if (Program._transferMode == Enums.TransferMode.Upload)
@@ -25,7 +24,6 @@ namespace SendTo.Code.Process.Clean
         /// </summary>
         /// <returns><c>true</c> if they can be cleaned; otherwise, <c>false</c>.</returns>
         /// <param name="oDMO">Dmo to check.</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool CanBeCleaned(DMO oDMO)
         {
             bool allChildrenCanBeCleaned = true;
