@@ -5,7 +5,7 @@ namespace SendTo
     /// </summary>
     public sealed partial class CRC32 : CRC32Base
     {
-        private static readonly System.Collections.Hashtable _tableCache = (System.Collections.Hashtable)SynchronizeTable(new System.Collections.Hashtable());
+        private static readonly System.Collections.Hashtable _tableCache = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
 
         /// <summary>
         /// Construct a CRC-32 hash algorithm
@@ -29,17 +29,17 @@ namespace SendTo
         /// <param name="bCacheTable">Whether to keep the table for other instances</param>
         public CRC32(uint iPolynomial, bool bCacheTable)
         {
-            _crc32Table = (uint[])GetTableEntry(_tableCache, iPolynomial);
+            _crc32Table = (uint[])_tableCache[iPolynomial];
             if (_crc32Table == null)
             {
-                _crc32Table = (uint[])CreateTable(iPolynomial);
+                _crc32Table = BuildCRC32Table(iPolynomial);
                 if (bCacheTable)
                 {
-                    SetTableEntry(_tableCache, iPolynomial, _crc32Table);
+                    _tableCache[iPolynomial] = _crc32Table;
                 }
             }
 
-            InitializeHash(this);
+            Initialize();
         }
 
         /// <summary>
@@ -72,57 +72,6 @@ namespace SendTo
             }
 
             return aTable;
-        }
-
-        /// <summary>
-        /// Reads the specified element from the given context
-        /// </summary>
-        /// <param name="oTable">The collection</param>
-        /// <param name="oKey">The key</param>
-        /// <returns>An object with the stored value from the collection</returns>
-        internal static object GetTableEntry(object oTable, object oKey)
-        {
-            return ((System.Collections.Hashtable)oTable)[oKey];
-        }
-
-        /// <summary>
-        /// Builds the crc32 table for the given polynomial
-        /// </summary>
-        /// <param name="iPolynomial">The polynomial to use</param>
-        /// <returns>The crc32 table</returns>
-        internal static object CreateTable(uint iPolynomial)
-        {
-            return BuildCRC32Table(iPolynomial);
-        }
-
-        /// <summary>
-        /// Method that takes an element and sets it to the given value to the given context
-        /// </summary>
-        /// <param name="oTable">The collection</param>
-        /// <param name="oKey">The key</param>
-        /// <param name="oValue">The object to store in teh collection</param>
-        internal static void SetTableEntry(object oTable, object oKey, object oValue)
-        {
-            ((System.Collections.Hashtable)oTable)[oKey] = oValue;
-        }
-
-        /// <summary>
-        /// Initializes the input HashAlgorithm instance
-        /// </summary>
-        /// <param name="oAlgorithm">The input HashAlgorithm instance</param>
-        internal static void InitializeHash(object oAlgorithm)
-        {
-            ((System.Security.Cryptography.HashAlgorithm)oAlgorithm).Initialize();
-        }
-
-        /// <summary>
-        /// Returns a synchronized wrapper of the given Hashtable
-        /// </summary>
-        /// <param name="oTable">The Hashtable to wrap</param>
-        /// <returns>The synchronized Hashtable</returns>
-        internal static object SynchronizeTable(object oTable)
-        {
-            return System.Collections.Hashtable.Synchronized((System.Collections.Hashtable) oTable);
         }
     }
 }

@@ -95,12 +95,12 @@ namespace SendTo
             var aBuffer = new byte[4096];
             int iRead;
 
-            while ((iRead = ReadStream(oInputStream, aBuffer, 0, aBuffer.Length)) > 0)
+            while ((iRead = oInputStream.Read(aBuffer, 0, aBuffer.Length)) > 0)
             {
-                HashBlock(this, aBuffer, 0, iRead);
+                HashCore(aBuffer, 0, iRead);
             }
 
-            var aHash = (byte[])FinalizeHash(this);
+            var aHash = HashFinal();
             Initialize();
             return aHash;
         }
@@ -124,45 +124,10 @@ namespace SendTo
         /// <returns>The CRC</returns>
         public byte[] ComputeHash(byte[] aBuffer, int iOffset, int iCount)
         {
-            HashBlock(this, aBuffer, iOffset, iCount);
-            var aHash = (byte[])FinalizeHash(this);
+            HashCore(aBuffer, iOffset, iCount);
+            var aHash = HashFinal();
             Initialize();
             return aHash;
-        }
-
-        /// <summary>
-        /// Adds the given bytes to the CRC of the given algorithm
-        /// </summary>
-        /// <param name="oAlgorithm">The object on which to call the method</param>
-        /// <param name="aBuffer">The data</param>
-        /// <param name="iOffset">The offset of the first byte</param>
-        /// <param name="iCount">The number of bytes</param>
-        internal static void HashBlock(object oAlgorithm, object aBuffer, int iOffset, int iCount)
-        {
-            ((CRC32Base)oAlgorithm).HashCore((byte[])aBuffer, iOffset, iCount);
-        }
-
-        /// <summary>
-        /// Reads from the given stream into the buffer
-        /// </summary>
-        /// <param name="oStream">The stream to read</param>
-        /// <param name="aBuffer">The buffer to fill</param>
-        /// <param name="iOffset">The offset in the buffer</param>
-        /// <param name="iCount">The maximum number of bytes</param>
-        /// <returns>The number of bytes read</returns>
-        internal static int ReadStream(object oStream, object aBuffer, int iOffset, int iCount)
-        {
-            return ((System.IO.Stream) oStream).Read((byte[])aBuffer, iOffset, iCount);
-        }
-
-        /// <summary>
-        /// Returns the final hash of the given algorithm.
-        /// </summary>
-        /// <param name="oAlgorithm">The Hash Algorithm that is used</param>
-        /// <returns>A byte array representing the final hash</returns>
-        internal static object FinalizeHash(object oAlgorithm)
-        {
-            return ((CRC32Base) oAlgorithm).HashFinal();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace SendTo
         /// <param name="aReflectedCRC">A byte array containing the reflected checksum</param>
         public static void Create(System.IO.FileInfo oFileInfo, out byte[] aCRC, out byte[] aReflectedCRC)
         {
-            using (var oFileStream = (System.IO.FileStream) OpenFile(oFileInfo.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+            using (var oFileStream = System.IO.File.Open(oFileInfo.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
             {
                 if (!oFileStream.CanRead)
                 {
@@ -32,20 +32,20 @@ namespace SendTo
 
                 System.Security.Cryptography.HashAlgorithm aHashAlgorithm = new SendTo.CRC32();
 
-                if (GetPosition(oFileStream) > 0L)
+                if (oFileStream.Position > 0L)
                 {
-                    Seek(oFileStream, 0L, System.IO.SeekOrigin.Begin);
+                    oFileStream.Seek(0L, System.IO.SeekOrigin.Begin);
                 }
 
                 // Create Document CRC
-                aCRC = (byte[])ComputeStreamHash(aHashAlgorithm, oFileStream);
+                aCRC = aHashAlgorithm.ComputeHash(oFileStream);
 
                 oFileStream.Seek(0L, System.IO.SeekOrigin.Begin);
 
                 aHashAlgorithm = new SendTo.ReflectedCRC32();
 
                 // Create Reflected Version of the Document CRC
-                aReflectedCRC = (byte[])ComputeStreamHash(aHashAlgorithm, oFileStream);
+                aReflectedCRC = aHashAlgorithm.ComputeHash(oFileStream);
             }
         }
 
@@ -102,7 +102,7 @@ namespace SendTo
 
             for (var lIndex = 0; lIndex < aCRC.Length; lIndex++)
             {
-                sText = (string)Concat(sText, ToUpper(aCRC[lIndex].ToString("x2")));
+                sText += aCRC[lIndex].ToString("x2").ToUpper();
 
                 if ((lIndex + 1) % 2 == 0)
                 {
@@ -112,7 +112,7 @@ namespace SendTo
 
             if (bReflected)
             {
-                sText = (string)Concat(sText, iCheckSum.ToString("000"));
+                sText += iCheckSum.ToString("000");
             }
             else
             {
@@ -130,146 +130,24 @@ namespace SendTo
         /// <returns>The checksum bytes, or null if no fingerprint is given</returns>
         internal static byte[] Create(string sFingerprint, out bool bReflected)
         {
-            if (IsNullOrEmpty(sFingerprint))
+            if (string.IsNullOrEmpty(sFingerprint))
             {
                 bReflected = false;
                 return null;
             }
 
-            bReflected = GetLength(sFingerprint) == 13;
+            bReflected = sFingerprint.Length == 13;
 
-            sFingerprint = (string) Replace(sFingerprint, "-", string.Empty);
+            sFingerprint = sFingerprint.Replace("-", string.Empty);
 
             var aCRC = new byte[4];
 
             for (var iLoop = 0; iLoop < aCRC.Length; iLoop++)
             {
-                aCRC[iLoop] = ToByte(sFingerprint.Substring(iLoop * 2, 2), 16);
+                aCRC[iLoop] = System.Convert.ToByte(sFingerprint.Substring(iLoop * 2, 2), 16);
             }
 
             return aCRC;
-        }
-
-        /// <summary>
-        /// Calls the Open method of the file class with the given arguments
-        /// </summary>
-        /// <param name="sPath">The file to open</param>
-        /// <param name="eMode">The file mode</param>
-        /// <param name="eAccess">The access</param>
-        /// <param name="eShare">The sharing options</param>
-        /// <returns>The resulting stream</returns>
-        internal static object OpenFile(object sPath, System.IO.FileMode eMode, System.IO.FileAccess eAccess, System.IO.FileShare eShare)
-        {
-            return System.IO.File.Open((string) sPath, eMode, eAccess, eShare);
-        }
-
-        /// <summary>
-        /// Returns the position of the given stream
-        /// </summary>
-        /// <param name="oStream">The stream</param>
-        /// <returns>The current position</returns>
-        internal static long GetPosition(object oStream)
-        {
-            return ((System.IO.Stream) oStream).Position;
-        }
-
-        /// <summary>
-        /// Sets the position of the given stream
-        /// </summary>
-        /// <param name="oStream">The stream</param>
-        /// <param name="lOffset">The offset</param>
-        /// <param name="eOrigin">The reference point of the offset</param>
-        /// <returns>The new position</returns>
-        internal static long Seek(object oStream, long lOffset, System.IO.SeekOrigin eOrigin)
-        {
-            return ((System.IO.Stream) oStream).Seek(lOffset, eOrigin);
-        }
-
-        /// <summary>
-        /// Computes the hash of the given stream with the given algorithm
-        /// </summary>
-        /// <param name="oAlgorithm">The hash algorithm</param>
-        /// <param name="oStream">The stream</param>
-        /// <returns>The hash</returns>
-        internal static object ComputeStreamHash(object oAlgorithm, object oStream)
-        {
-            return ((System.Security.Cryptography.HashAlgorithm) oAlgorithm).ComputeHash((System.IO.Stream) oStream);
-        }
-
-        /// <summary>
-        /// Converts the given string to upper case
-        /// </summary>
-        /// <param name="sText">The string</param>
-        /// <returns>The upper case string</returns>
-        internal static object ToUpper(object sText)
-        {
-            return ((System.String) sText).ToUpper();
-        }
-
-        /// <summary>
-        /// Helper method that concatenates two string references
-        /// </summary>
-        /// <param name="sFirst">One string reference</param>
-        /// <param name="sSecond">Another string reference</param>
-        /// <returns>A string reference that is the product of the concatenation</returns>
-        internal static object Concat(object sFirst, object sSecond)
-        {
-            return string.Concat((System.String) sFirst, (System.String) sSecond);
-        }
-
-        /// <summary>
-        /// Returns the length of the given string
-        /// </summary>
-        /// <param name="sText">The string</param>
-        /// <returns>The length of the string</returns>
-        internal static int GetLength(object sText)
-        {
-            return ((System.String) sText).Length;
-        }
-
-        /// <summary>
-        /// Indicates whether the specified System.String object is null or an System.String.Empty string.
-        /// </summary>
-        /// <param name="sText">The string to test.</param>
-        /// <returns>true if the value parameter is null or an empty string (""); otherwise, false</returns>
-        internal static bool IsNullOrEmpty(object sText)
-        {
-            return System.String.IsNullOrEmpty((System.String) sText);
-        }
-
-        /// <summary>
-        /// Returns a new string in which all occurrences of a specified string in the current instance are replaced
-        /// with another specified string.
-        /// </summary>
-        /// <param name="sText">The string on which the method is invoked</param>
-        /// <param name="sOldValue">A string to be replaced</param>
-        /// <param name="sNewValue">A string to replace all occurrences of oldValue.</param>
-        /// <returns>The resulting string</returns>
-        internal static object Replace(object sText, object sOldValue, object sNewValue)
-        {
-            return ((System.String) sText).Replace((System.String) sOldValue, (System.String) sNewValue);
-        }
-
-        /// <summary>
-        /// Converts the specified string representation of a number to an equivalent System.Byte using
-        /// the specified base.
-        /// </summary>
-        /// <param name="sValue">The string to convert</param>
-        /// <param name="iBase">The base for the conversion</param>
-        /// <returns>The converted byte</returns>
-        internal static byte ToByte(object sValue, int iBase)
-        {
-            return System.Convert.ToByte((System.String) sValue, iBase);
-        }
-
-        /// <summary>
-        /// Initializes an array from the given data
-        /// </summary>
-        /// <param name="aArray">The array to initialize with the given data</param>
-        /// <param name="hField">The data</param>
-        internal static void InitializeArray(object aArray, System.RuntimeFieldHandle hField)
-        {
-            System.Runtime.CompilerServices.RuntimeHelpers.InitializeArray((System.Array)aArray, hField);
         }
     }
 }

@@ -5,12 +5,12 @@ namespace SendTo
     /// </summary>
     public partial class ReflectedCRC32 : CRC32Base
     {
-        private static System.Collections.Hashtable _tableCache = (System.Collections.Hashtable)SynchronizeTable(new System.Collections.Hashtable());
+        private static System.Collections.Hashtable _tableCache = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
 
         /// <summary>
         /// Construct a CRC-32 hash algorithm using the default polynomial
         /// </summary>
-        public ReflectedCRC32() : this(GetDefaultPolynomial())
+        public ReflectedCRC32() : this(DefaultPolynomial)
         {
         }
 
@@ -29,17 +29,17 @@ namespace SendTo
         /// <param name="bCacheTable">Whether to keep the table for other instances</param>
         public ReflectedCRC32(uint iPolynomial, bool bCacheTable)
         {
-            _crc32Table = (uint[])GetTableEntry(_tableCache, iPolynomial);
+            _crc32Table = (uint[])_tableCache[iPolynomial];
             if (_crc32Table == null)
             {
                 _crc32Table = BuildCRC32Table(iPolynomial);
                 if (bCacheTable)
                 {
-                    SetTableEntry(_tableCache, iPolynomial, _crc32Table);
+                    _tableCache[iPolynomial] = _crc32Table;
                 }
             }
 
-            InitializeHash(this);
+            Initialize();
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace SendTo
 
             for (var iIndex = 0u; iIndex < aCRC32Table.Length; iIndex++)
             {
-                var iCRC = ReflectBits(iIndex, 8) << 24;
+                var iCRC = Reflect(iIndex, 8) << 24;
 
                 for (var n = 8; n > 0; n--)
                 {
@@ -67,7 +67,7 @@ namespace SendTo
                     }
                 }
 
-                aCRC32Table[iIndex] = ReflectBits(iCRC, 32);
+                aCRC32Table[iIndex] = Reflect(iCRC, 32);
             }
 
             return aCRC32Table;
@@ -99,67 +99,6 @@ namespace SendTo
             }
 
             return iValue;
-        }
-
-        /// <summary>
-        /// Returns the default polynomial
-        /// </summary>
-        /// <returns>The default CRC-32 polynomial</returns>
-        internal static uint GetDefaultPolynomial()
-        {
-            return DefaultPolynomial;
-        }
-
-        /// <summary>
-        /// Reads the specified element from the given context
-        /// </summary>
-        /// <param name="oTable">The collection</param>
-        /// <param name="oKey">The key</param>
-        /// <returns>An object with the stored value from the collection</returns>
-        internal static object GetTableEntry(object oTable, object oKey)
-        {
-            return ((System.Collections.Hashtable)oTable)[oKey];
-        }
-
-        /// <summary>
-        /// Method that takes an element and sets it to the given value to the given context
-        /// </summary>
-        /// <param name="oTable">The collection</param>
-        /// <param name="oKey">The key</param>
-        /// <param name="oValue">The object to store in teh collection</param>
-        internal static void SetTableEntry(object oTable, object oKey, object oValue)
-        {
-            ((System.Collections.Hashtable)oTable)[oKey] = oValue;
-        }
-
-        /// <summary>
-        /// Initializes the input HashAlgorithm instance
-        /// </summary>
-        /// <param name="oAlgorithm">The input HashAlgorithm instance</param>
-        internal static void InitializeHash(object oAlgorithm)
-        {
-            ((System.Security.Cryptography.HashAlgorithm)oAlgorithm).Initialize();
-        }
-
-        /// <summary>
-        /// Reflects the input value over a defined range
-        /// </summary>
-        /// <param name="iValue">The input value</param>
-        /// <param name="iBits">The range</param>
-        /// <returns>The reflected value</returns>
-        internal static uint ReflectBits(uint iValue, int iBits)
-        {
-            return Reflect(iValue, iBits);
-        }
-
-        /// <summary>
-        /// Returns a synchronized wrapper of the given Hashtable
-        /// </summary>
-        /// <param name="oTable">The Hashtable to wrap</param>
-        /// <returns>The synchronized Hashtable</returns>
-        internal static object SynchronizeTable(object oTable)
-        {
-            return System.Collections.Hashtable.Synchronized((System.Collections.Hashtable) oTable);
         }
     }
 }

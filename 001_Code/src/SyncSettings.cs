@@ -89,49 +89,5 @@ namespace SendTo
                 return oXmlDocument;
             }
         }
-
-        internal static bool AlwaysTrue() {
-            return true;
-        }
-
-        internal static bool AlwaysFalse() {
-            return false;
-        }
-
-        internal static object SelectNode(object node, object xpath) {
-            return ((System.Xml.XmlNode) node).SelectSingleNode( (string) xpath);
-        }
-
-        internal static object GetInnerText(object node) {
-            return ((System.Xml.XmlNode) node).InnerText;
-        }
-
-        internal static int ToInt32(object value) {
-            return System.Convert.ToInt32( (string) value);
-        }
-
-        internal static object CreateElement(object document, object name) {
-            return ((System.Xml.XmlDocument) document).CreateElement( (string) name);
-        }
-
-        internal static object AppendChild(object parent, object child) {
-            return ((System.Xml.XmlNode) parent).AppendChild((System.Xml.XmlNode) child);
-        }
-
-        internal static object GetRecentXml(object recent) {
-            return ((Recent) recent).XML;
-        }
-
-        internal static object GetDocumentElement(object document) {
-            return ((System.Xml.XmlDocument) document).DocumentElement;
-        }
-
-        internal static object ImportNode(object document, object node, bool deep) {
-            return ((System.Xml.XmlDocument) document).ImportNode((System.Xml.XmlNode) node, deep);
-        }
-
-        internal static void SetInnerText(object node, object text) {
-            ((System.Xml.XmlNode) node).InnerText = (string) text;
-        }
     }
 }
