@@ -340,7 +340,7 @@ namespace SendTo
 
         public static void OutputUsage()
         {
-            Console.Write(Util.GetUsingOfComamndLineArgs());
+            Console.Write(Util.GetUsageOfCommandLineArgs());
             Console.WriteLine(string.Empty);
         }
     }

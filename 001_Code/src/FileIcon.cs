@@ -126,8 +126,8 @@ namespace SendTo
 			}
 			_typeName = String.Empty;
 			_displayName = String.Empty;
-			uint SHGFIfLAGS = (uint)Marshal.SizeOf(shinfo.GetType());
-			if( SHGetFileInfo(_fileName,0,ref shinfo, SHGFIfLAGS,(uint)_flags) == 0 )
+			uint fileInfoSize = (uint)Marshal.SizeOf(shinfo.GetType());
+			if( SHGetFileInfo(_fileName,0,ref shinfo, fileInfoSize,(uint)_flags) == 0 )
 			{
 				int err = GetLastError();
 				Console.WriteLine("Error "+err);

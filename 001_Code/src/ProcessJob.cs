@@ -178,7 +178,7 @@ namespace SendTo
             }
 
             if (this.Dataroom == null)
-                throw new DatatoomNotFoundException(TranslationService.Instance.Translate("CouldNotFindDataroom"));
+                throw new DataroomNotFoundException(TranslationService.Instance.Translate("CouldNotFindDataroom"));
 
             //first check if this object already exists in local cache
             bool bInCache = false;

@@ -312,7 +312,7 @@ namespace SendTo
 
             foreach(string url in urls)
             {
-                settings.AddServerIfNeccessary(url);
+                settings.AddServerIfNecessary(url);
             }
         }
 

@@ -46,7 +46,7 @@ namespace SendTo
             get
             {
                 XmlDocument doc = new XmlDocument();
-                XmlElement recent = (XmlElement)doc.CreateElement("Recent");
+                XmlElement recent = doc.CreateElement("Recent");
                 XmlNode n = doc.AppendChild(recent);
 
                 XmlElement system = doc.CreateElement("System");
@@ -57,7 +57,7 @@ namespace SendTo
                 dataroomID.InnerText = DataroomID.ToString(CultureInfo.InvariantCulture);
                 n.AppendChild(dataroomID);
 
-                XmlElement objectID = (XmlElement)doc.CreateElement("ObjectID");
+                XmlElement objectID = doc.CreateElement("ObjectID");
                 objectID.InnerText = ObjectID.ToString(CultureInfo.InvariantCulture);
                 n.AppendChild(objectID);
 

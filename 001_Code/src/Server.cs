@@ -831,7 +831,7 @@ namespace SendTo
                     }
                     else
                     {
-                        this.Password = SecurityUtil.GetSecureString(oDlg._txtFolderName.Text);
+                        this.Password = SecurityUtil.GetSecureString(oDlg._txtPassword.Text);
                         if (oDlg._cbRememberPassword.Checked)
                         {
                             this.RememberPassword = true;
@@ -1344,7 +1344,7 @@ namespace SendTo
         #endregion GetSendOptions
 
         #region GetUser
-        public string GerUserSignature(int iDataroomID)
+        public string GetUserSignature(int iDataroomID)
         {
             string strSignature = "";
 
@@ -1353,7 +1353,7 @@ namespace SendTo
                 throw new ServerNotConnectedException();
             }
 
-            Util.ToLog("Server.GerUserSignature()", LogModule.Debug);
+            Util.ToLog("Server.GetUserSignature()", LogModule.Debug);
 
             try
             {
@@ -1379,7 +1379,7 @@ namespace SendTo
             }
             catch (Exception ex)
             {
-                Util.ToLog("GerUserSignature(): " + ex, LogModule.Error);
+                Util.ToLog("GetUserSignature(): " + ex, LogModule.Error);
             }
 
             return strSignature;

@@ -1103,7 +1103,7 @@ namespace SendTo
         /// Adds the server if neccessary.
         /// </summary>
         /// <param name="urlWithoutProtocol">The URL without protocol.</param>
-        public void AddServerIfNeccessary(string urlWithoutProtocol)
+        public void AddServerIfNecessary(string urlWithoutProtocol)
         {
             var servers = this.GetServers();
             if (servers == null || !servers.Any(p => p.URLWithoutProtocol == urlWithoutProtocol))
@@ -1113,7 +1113,7 @@ namespace SendTo
                 // Create the servers node if missing
                 if (serversNode == null)
                 {
-                    var servernodes = (XmlElement)m_oSettingsXML.CreateElement("servers");
+                    var servernodes = m_oSettingsXML.CreateElement("servers");
                     serversNode = m_oSettingsXML.DocumentElement.AppendChild(servernodes);
                 }
                 if (serversNode != null)
@@ -1141,7 +1141,7 @@ namespace SendTo
             }
 
             // Add the new servers
-            rootNode = (XmlElement)m_oSettingsXML.CreateElement("servers");
+            rootNode = m_oSettingsXML.CreateElement("servers");
             serversNode = m_oSettingsXML.DocumentElement.AppendChild(rootNode);
             if (Program._servers != null)
             {
@@ -1177,7 +1177,7 @@ namespace SendTo
             }
 
             // Add the new recent settings
-            rootNode = (XmlElement)m_oSettingsXML.CreateElement("RecentLocations");
+            rootNode = m_oSettingsXML.CreateElement("RecentLocations");
             recentNode = m_oSettingsXML.DocumentElement.AppendChild(rootNode);
 
             if (Program._recents != null)
@@ -1215,9 +1215,9 @@ namespace SendTo
                 int intCount = 0;
                 foreach (XmlNode node in nodes)
                 {
-                    string strSystem = (string)node["System"].InnerText;
+                    string strSystem = node["System"].InnerText;
                     int intDataroomId = Convert.ToInt32(node["DataroomID"].InnerText);
-                    int intObjectId = Convert.ToInt32((string)node.SelectSingleNode("ObjectID").InnerText);
+                    int intObjectId = Convert.ToInt32(node.SelectSingleNode("ObjectID").InnerText);
 
                     recents[intCount] = new Recent(strSystem, intObjectId, intDataroomId, true);
                     intCount += 1;

@@ -49,14 +49,14 @@ namespace SendTo
             if(oSyncSettingsNode == null)
                 return null;
 
-            strLocalFolder = ((XmlNode) oSyncSettingsNode.SelectSingleNode("LocalFolder")).InnerText;
-            intMinutes = Convert.ToInt32( ((XmlNode) oSyncSettingsNode.SelectSingleNode("Minutes")).InnerText);
-            method = (Code.Enums.SyncMethod) Convert.ToInt32( ((XmlNode) oSyncSettingsNode.SelectSingleNode("SyncMethod")).InnerText);
+            strLocalFolder = oSyncSettingsNode.SelectSingleNode("LocalFolder").InnerText;
+            intMinutes = Convert.ToInt32(oSyncSettingsNode.SelectSingleNode("Minutes").InnerText);
+            method = (Code.Enums.SyncMethod) Convert.ToInt32(oSyncSettingsNode.SelectSingleNode("SyncMethod").InnerText);
 
             XmlNode oRecentNode = oSyncSettingsNode.SelectSingleNode("Recent");
-            system = (string) ((XmlNode) oRecentNode.SelectSingleNode("System")).InnerText;
-            dataroomID = Convert.ToInt32( ((XmlNode) oRecentNode.SelectSingleNode("DataroomID")).InnerText);
-            objectId = Convert.ToInt32( ((XmlNode) oRecentNode.SelectSingleNode("ObjectID")).InnerText);
+            system = oRecentNode.SelectSingleNode("System").InnerText;
+            dataroomID = Convert.ToInt32(oRecentNode.SelectSingleNode("DataroomID").InnerText);
+            objectId = Convert.ToInt32(oRecentNode.SelectSingleNode("ObjectID").InnerText);
 
             SyncSettings oSyncSettings = new SyncSettings(new Recent(system, objectId, dataroomID, true), strLocalFolder, method, intMinutes);
 
@@ -69,22 +69,22 @@ namespace SendTo
             get
             {
                 XmlDocument oXmlDocument = new XmlDocument();
-                XmlElement oSyncSettingsNode = (XmlElement) oXmlDocument.CreateElement("SyncSettings");
-                XmlNode oAppendNode = (XmlNode) oXmlDocument.AppendChild((XmlNode) oSyncSettingsNode);
+                XmlElement oSyncSettingsNode = oXmlDocument.CreateElement("SyncSettings");
+                XmlNode oAppendNode = oXmlDocument.AppendChild(oSyncSettingsNode);
                 var oRecent = oXmlDocument.ImportNode(DataroomFolder.XML.DocumentElement, true);
-                oAppendNode.AppendChild((XmlNode) oRecent);
+                oAppendNode.AppendChild(oRecent);
 
-                XmlElement oLocalFolder = (XmlElement) oXmlDocument.CreateElement("LocalFolder");
+                XmlElement oLocalFolder = oXmlDocument.CreateElement("LocalFolder");
                 oLocalFolder.InnerText = LocalFolder;
-                oAppendNode.AppendChild((XmlNode) oLocalFolder);
+                oAppendNode.AppendChild(oLocalFolder);
 
                 XmlElement oMinutes = oXmlDocument.CreateElement("Minutes");
                 oMinutes.InnerText = Minutes.ToString();
-                oAppendNode.AppendChild((XmlNode) oMinutes);
+                oAppendNode.AppendChild(oMinutes);
 
-                XmlElement oSyncMethod = (XmlElement) oXmlDocument.CreateElement("SyncMethod");
+                XmlElement oSyncMethod = oXmlDocument.CreateElement("SyncMethod");
                 oSyncMethod.InnerText = ((int) Method).ToString();
-                oAppendNode.AppendChild((XmlNode) oSyncMethod);             
+                oAppendNode.AppendChild(oSyncMethod);             
 
                 return oXmlDocument;
             }

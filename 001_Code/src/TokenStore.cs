@@ -12,7 +12,7 @@ namespace SendTo
 		/// <summary>
 		/// Is used for seperating items in the inner registry value, which represents the Token.
 		/// </summary>
-		private readonly string _valueSeperator = "---";
+		private readonly string _valueSeparator = "---";
 
 		/// <summary>
 		/// Represents the username, under which the <see cref="Token"/> was/will be stored.
@@ -217,8 +217,8 @@ namespace SendTo
         private byte[] ConvertTokenToByteArray(Token token)
         {
             //build string which represents the Token object data
-            //String structure is _valueSeperator_Ticks_valueSeperator_GUID_valueSeperator_TokenType_valueSeperator_
-            string val = _valueSeperator + token.Expires.Ticks + _valueSeperator + token.Guid.ToLower() + _valueSeperator + ((int) token.TokenType) + _valueSeperator;
+            //String structure is _valueSeparator_Ticks_valueSeparator_GUID_valueSeparator_TokenType_valueSeparator_
+            string val = _valueSeparator + token.Expires.Ticks + _valueSeparator + token.Guid.ToLower() + _valueSeparator + ((int) token.TokenType) + _valueSeparator;
 
             //use an ASCII encoder to get a byte array
             Byte[] singleByteArray = Encoding.ASCII.GetBytes(val);	
@@ -257,13 +257,13 @@ namespace SendTo
             string tokenStr = asciiEnc.GetString(singleByteArray);
 
             //Find indices for seperating the values of the token
-            int length = _valueSeperator.Length;
+            int length = _valueSeparator.Length;
             int index = length;
-            long ticks = Convert.ToInt64(tokenStr.Substring(index, tokenStr.IndexOf(_valueSeperator, index) - index));
-            index = index + tokenStr.IndexOf(_valueSeperator, index) - index + length;
-            string guid = (string) tokenStr.Substring(index, tokenStr.IndexOf(_valueSeperator,index) - index).ToLower();
-            index = index + tokenStr.IndexOf(_valueSeperator,index) - index + length;
-            int tokenType = Convert.ToInt32(tokenStr.Substring(index, tokenStr.IndexOf(_valueSeperator, index) - index));
+            long ticks = Convert.ToInt64(tokenStr.Substring(index, tokenStr.IndexOf(_valueSeparator, index) - index));
+            index = index + tokenStr.IndexOf(_valueSeparator, index) - index + length;
+            string guid = tokenStr.Substring(index, tokenStr.IndexOf(_valueSeparator,index) - index).ToLower();
+            index = index + tokenStr.IndexOf(_valueSeparator,index) - index + length;
+            int tokenType = Convert.ToInt32(tokenStr.Substring(index, tokenStr.IndexOf(_valueSeparator, index) - index));
 
             //create token
             return new Token 

@@ -38,7 +38,7 @@ namespace SendTo
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TrayController));
             this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.notifyIconRightClick = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.whatToDoStripMenu = new System.Windows.Forms.ToolStripMenuItem();
+            this.dragAndDropBoxToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.addNewFolder = new System.Windows.Forms.ToolStripMenuItem();
             this.refeshRecentFoldersToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
@@ -78,7 +78,7 @@ namespace SendTo
             // notifyIconRightClick
             // 
             this.notifyIconRightClick.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.whatToDoStripMenu,
+            this.dragAndDropBoxToolStripMenuItem,
             this.toolStripSeparator3,
             this.syncNowToolStripMenuItem,
             this.toolStripSeparator2,
@@ -89,15 +89,15 @@ namespace SendTo
             this.notifyIconRightClick.Name = "ContextMenu";
             this.notifyIconRightClick.Size = new System.Drawing.Size(229, 110);
             // 
-            // whatToDoStripMenu
+            // dragAndDropBoxToolStripMenuItem
             // 
-            this.whatToDoStripMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.dragAndDropBoxToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.setDragDropOpacity,
             this.addNewFolder,
             this.refeshRecentFoldersToolStripMenuItem});
-            this.whatToDoStripMenu.Name = "dragAndDropBoxToolStripMenuItem";
-            this.whatToDoStripMenu.Size = new System.Drawing.Size(228, 22);
-            this.whatToDoStripMenu.Text = "Drag And Drop Box";
+            this.dragAndDropBoxToolStripMenuItem.Name = "dragAndDropBoxToolStripMenuItem";
+            this.dragAndDropBoxToolStripMenuItem.Size = new System.Drawing.Size(228, 22);
+            this.dragAndDropBoxToolStripMenuItem.Text = "Drag And Drop Box";
             // 
             // addNewFolder
             // 
@@ -295,7 +295,7 @@ namespace SendTo
         private System.Windows.Forms.Timer refreshTimer;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripMenuItem menuOptions;
-        private System.Windows.Forms.ToolStripMenuItem whatToDoStripMenu;
+        private System.Windows.Forms.ToolStripMenuItem dragAndDropBoxToolStripMenuItem;
         public System.Windows.Forms.ToolStripMenuItem addNewFolder;
         public System.Windows.Forms.ToolStripMenuItem refeshRecentFoldersToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;

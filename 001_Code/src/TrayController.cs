@@ -31,7 +31,7 @@ namespace SendTo
         {
             this.setDragDropOpacity.Text = TranslationService.Instance.Translate("SetOpacity");
             this.addNewFolder.Text = TranslationService.Instance.Translate("AddNewFolder");
-            this.whatToDoStripMenu.Text = TranslationService.Instance.Translate("DragAndDropBox");
+            this.dragAndDropBoxToolStripMenuItem.Text = TranslationService.Instance.Translate("DragAndDropBox");
             this.syncNowToolStripMenuItem.Text = TranslationService.Instance.Translate("SyncNow");
             menuOptions.Text = TranslationService.Instance.Translate("OpenSendToOptions");
             exitSendToTrayApplicationToolStripMenuItem.Text = TranslationService.Instance.Translate("ExitSendToTray");
@@ -64,7 +64,7 @@ namespace SendTo
 
             Sync.SyncCompleted += SyncCompleted;
 
-            SetBottomMostAsIference();
+            SetBottomMostAsDefault();
         }
 
         private void GetTaskBarHeightRise()
@@ -219,7 +219,7 @@ namespace SendTo
             }
         }
 
-        private void SetBottomMostAsIference()
+        private void SetBottomMostAsDefault()
         {
             var bounds = Screen.PrimaryScreen.Bounds;
 

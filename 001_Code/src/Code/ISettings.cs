@@ -65,7 +65,7 @@ namespace SendTo
         SyncSettings GetSyncSettings();
         void AddSyncSettings(SyncSettings oSyncSettings);
         IEnumerable<Server> GetServers();
-        void AddServerIfNeccessary(string urlWithoutProtocol);
+        void AddServerIfNecessary(string urlWithoutProtocol);
         void UpdateServerXML();
         void UpdateRecentXML();
         Recent[] GetRecent();

@@ -628,7 +628,7 @@ namespace SendTo
 
 			Program._applicationVersion = GetShortVersionInfo();
 
-			return Program._applicationName + " " + (bLongVersionInfo ? oVersionInfo.ProductVersion : (string)Program._applicationVersion);
+			return Program._applicationName + " " + (bLongVersionInfo ? oVersionInfo.ProductVersion : Program._applicationVersion);
 		}
 
 		/// <summary>
@@ -937,10 +937,10 @@ namespace SendTo
 
 
 		/// <summary>
-		/// Gets using(=help file) of command line arguments.
+		/// Gets the usage (the help file) of the command line arguments.
 		/// </summary>
 		/// <returns>Use of command line arguments.</returns>
-		public static string GetUsingOfComamndLineArgs()
+		public static string GetUsageOfCommandLineArgs()
 		{
 			string sResult;
 			using (TextReader tr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("SendTo.Resources.help.txt")))
@@ -1010,7 +1010,7 @@ namespace SendTo
 				{
 					if (!IsConsoleApp())
 					{
-						var oShowCommandLineArguments = new ShowCommandLineArguments(Util.GetUsingOfComamndLineArgs());
+						var oShowCommandLineArguments = new ShowCommandLineArguments(Util.GetUsageOfCommandLineArgs());
 						oShowCommandLineArguments.TopMost = true;
 						oShowCommandLineArguments.ShowDialog();
 					}
@@ -1027,7 +1027,7 @@ namespace SendTo
 			{
 				Program._exitCode = ExitCode.ServerCannotConnect;
 			}
-			else if (ex is DatatoomNotFoundException)
+			else if (ex is DataroomNotFoundException)
 			{
 				Program._exitCode = ExitCode.DataroomNotFound;
 			}

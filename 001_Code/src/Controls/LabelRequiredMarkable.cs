@@ -18,7 +18,7 @@ namespace SendTo.Controls
 			{
 				if (RequiredField && ShowRequiredMarker)
 				{
-					return string.Format(((Evdavex.Globalization.TranslationService)Translations.TranslationService.Instance).Translate(TextKeyTextPattern as string), (object)base.Text);
+					return string.Format(Translations.TranslationService.Instance.Translate(TextKeyTextPattern), base.Text);
 				}
 				return base.Text;
 			}
@@ -36,7 +36,7 @@ namespace SendTo.Controls
 				{
 					return base.AccessibleName;
 				}
-				return string.Format(((Evdavex.Globalization.TranslationService)Translations.TranslationService.Instance).Translate(TextKeyAccessiblePattern as string), (object)base.AccessibleName);
+				return string.Format(Translations.TranslationService.Instance.Translate(TextKeyAccessiblePattern), base.AccessibleName);
 			}
 		}
 

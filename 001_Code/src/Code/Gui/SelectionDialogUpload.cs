@@ -71,7 +71,7 @@ namespace SendTo
         public event ClearJobs ClearJobs;
         public event StartSimulation StartSimulation;
         public event StartJob StartJob;
-        public event SignitureRetrievedEvent SignitureRetrieved;
+        public event SignatureRetrievedEvent SignatureRetrieved;
         public event AddRecent AddRecent;
         public event RemoveRecent RemoveRecent;
         #endregion
@@ -141,7 +141,7 @@ namespace SendTo
         #region LifeCycle Methods
         private void SelectionDialogUpload_Load(object sender, EventArgs e)
         {
-            SignitureRetrieved += new SignitureRetrievedEvent(SelectionDialogUpload_SignatureRetrieved);
+            SignatureRetrieved += new SignatureRetrievedEvent(SelectionDialogUpload_SignatureRetrieved);
 
             height = this.Height;
 
@@ -201,7 +201,7 @@ namespace SendTo
                         strSignature = (String)mProperties[recent.Server.URLWithoutProtocol];
                     else
                     {
-                        strSignature = (String)recent.Server.GerUserSignature(recent.DataroomID);
+                        strSignature = recent.Server.GetUserSignature(recent.DataroomID);
                         mProperties[recent.Server.URLWithoutProtocol] = strSignature;
                     }
 
@@ -209,8 +209,8 @@ namespace SendTo
                         signature = strSignature.Replace("\n", "\r\n");
                 }
 
-                if (SignitureRetrieved != null)
-                    SignitureRetrieved();
+                if (SignatureRetrieved != null)
+                    SignatureRetrieved();
             }
             catch (ThreadAbortException) { }
             catch (ServerNotConnectedException) { /* don't care, just show no signature then */ }

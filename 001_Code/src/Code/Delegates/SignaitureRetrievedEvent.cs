@@ -1,4 +1,0 @@
-namespace SendTo.Code.Delegates
-{
-    public delegate void SignitureRetrievedEvent();
-}

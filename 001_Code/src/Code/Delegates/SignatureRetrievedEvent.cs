@@ -1,0 +1,4 @@
+namespace SendTo.Code.Delegates
+{
+    public delegate void SignatureRetrievedEvent();
+}

@@ -1,0 +1,7 @@
+namespace SendTo.Code.Exceptions
+{
+    public class DataroomNotFoundException : SendToException
+    {
+        public DataroomNotFoundException(string message) : base(message) { }
+    }
+}

@@ -1,7 +1,0 @@
-namespace SendTo.Code.Exceptions
-{
-    public class DatatoomNotFoundException : SendToException
-    {
-        public DatatoomNotFoundException(string message) : base(message) { }
-    }
-}
