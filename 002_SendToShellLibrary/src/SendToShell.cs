@@ -2,7 +2,6 @@ namespace SendToShell
 {
     using System;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Text.RegularExpressions;
     using SendTo;
     using SendTo.Code.Enums;
@@ -16,7 +15,6 @@ namespace SendToShell
         /// <summary>
         /// Main Method.  Controls application flow.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Evdavex.StyleCopRules.EvdavexRules", "BL1451:MethodTooLong30", Justification = "Reviewed. Suppression is OK here.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Evdavex.StyleCopRules.EvdavexRules", "BL1452:MethodTooLong100", Justification = "Reviewed. Suppression is OK here.")]
         public static void Main()
@@ -50,7 +48,7 @@ namespace SendToShell
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
                 SendTo.Program._settings = new Settings();
-                BrainloopClientLibrary.ServiceConnection.CertificatePinningStorage = (Evdavex.CertificatePinning.ITrustedPublicKeyStorageService)SendTo.Program._settings;
+                BrainloopClientLibrary.ServiceConnection.CertificatePinningStorage = SendTo.Program._settings;
                 Util.OutputVersionInfoToLog();
 
                 //// Process arguments.
@@ -73,7 +71,7 @@ namespace SendToShell
 
                 if (SendTo.Program._server == null)
                 {
-                    throw new SendTo.Code.Exceptions.NoServersConfiguredException(((Evdavex.Globalization.TranslationService)TranslationService.Instance).Translate("NoServerConfigured"));
+                    throw new SendTo.Code.Exceptions.NoServersConfiguredException(TranslationService.Instance.Translate("NoServerConfigured"));
                 }
 
                 ////  Have args, run.
@@ -125,7 +123,6 @@ namespace SendToShell
         /// </summary>
         /// <param name="sender"> The sender of the event. </param>
         /// <param name="e"> The Event Args. </param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             object exception = (e != null) ? e.ExceptionObject : null;
