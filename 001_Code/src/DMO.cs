@@ -538,15 +538,15 @@ namespace SendTo
         {
             switch (iObjectTypeID)
             {
-                case 2:
+                case (int)DmoType.Dataroom:
                     return DmoType.Dataroom;
-                case 6:
+                case (int)DmoType.Rootfolder:
                     return DmoType.Rootfolder;
-                case 3:
+                case (int)DmoType.Folder:
                     return DmoType.Folder;
-                case 4:
+                case (int)DmoType.Document:
                     return DmoType.Document;
-                case 99:
+                case (int)DmoType.Fakeroot:
                     return DmoType.Fakeroot;
             }
 

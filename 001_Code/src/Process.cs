@@ -30,7 +30,7 @@ namespace SendTo
         /// <summary>
         /// Provides an event that is thrown if a job has been processed.
         /// </summary>
-        private static Action _jobProcessed;
+        private static Action _allJobsProcessed;
 
         /// <summary>
         /// Provides an event that is thrown if the current DMO has changed.
@@ -71,26 +71,26 @@ namespace SendTo
         {
             add
             {
-                Action effectiveEvent = _jobProcessed;
+                Action effectiveEvent = _allJobsProcessed;
                 Action previousEvent;
                 do
                 {
                     previousEvent = effectiveEvent;
                     var combinedEvent = (Action)Delegate.Combine(previousEvent, value);
-                    effectiveEvent = Interlocked.CompareExchange(ref _jobProcessed, combinedEvent, previousEvent);
+                    effectiveEvent = Interlocked.CompareExchange(ref _allJobsProcessed, combinedEvent, previousEvent);
                 }
                 while (effectiveEvent != previousEvent);
             }
 
             remove
             {
-                Action effectiveEvent = _jobProcessed;
+                Action effectiveEvent = _allJobsProcessed;
                 Action previousEvent;
                 do
                 {
                     previousEvent = effectiveEvent;
                     var remainingEvent = (Action)Delegate.Remove(previousEvent, value);
-                    effectiveEvent = Interlocked.CompareExchange(ref _jobProcessed, remainingEvent, previousEvent);
+                    effectiveEvent = Interlocked.CompareExchange(ref _allJobsProcessed, remainingEvent, previousEvent);
                 }
                 while (effectiveEvent != previousEvent);
             }
@@ -171,12 +171,11 @@ namespace SendTo
 
             try
             {
-                LogModule logDebug = LogModule.Debug;
-                Util.ToLog(string.Format("Process.RunJobs() Going to run [ {0} ] jobs in  [ {1} ] mode", jobs.Length, (Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD"), logDebug);
+                Util.ToLog(string.Format("Process.RunJobs() Going to run [ {0} ] jobs in  [ {1} ] mode", jobs.Length, (Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD"), LogModule.Debug);
                 if (!Program._server.CheckConnection(true))
                 {
-                    GlobalStatics.TotalObjectsFailed = jobs.Count<ProcessJob>() - GlobalStatics.TotalObjectsOk;
-                    throw new ServerCanNotConnectException((TranslationService.Instance.Translate("couldNotConnect") + " : ") + Program._server.URL);
+                    GlobalStatics.TotalObjectsFailed = jobs.Count() - GlobalStatics.TotalObjectsOk;
+                    throw new ServerCanNotConnectException(TranslationService.Instance.Translate("couldNotConnect") + " : " + Program._server.URL);
                 }
 
                 Program._server.GetDatarooms(false);
@@ -189,10 +188,9 @@ namespace SendTo
                     {
                         if (funcCancelingPending != null && funcCancelingPending())
                         {
-                            logDebug = LogModule.Debug;
-                            Util.ToLog("Process.RunJobs() canceld by user", logDebug);
+                            Util.ToLog("Process.RunJobs() canceld by user", LogModule.Debug);
                             GlobalStatics.PendingUploads.Clear();
-                            _jobProcessed?.Invoke();
+                            _allJobsProcessed?.Invoke();
                             break;
                         }
 
@@ -239,23 +237,20 @@ namespace SendTo
 
                     jobs = processJobList.ToArray();
                     Program._jobs = jobs;
-                    logDebug = LogModule.Debug;
-                    Util.ToLog("Process.RunJobs() Ignore Root now got [ " + jobs.Length + " ] jobs", logDebug);
+                    Util.ToLog("Process.RunJobs() Ignore Root now got [ " + jobs.Length + " ] jobs", LogModule.Debug);
                 }
 
                 foreach (ProcessJob job in jobs)
                 {
                     if (funcCancelingPending != null && funcCancelingPending())
                     {
-                        logDebug = LogModule.Debug;
-                        Util.ToLog("Process.RunJobs() canceld by user", logDebug);
+                        Util.ToLog("Process.RunJobs() canceld by user", LogModule.Debug);
                         GlobalStatics.PendingUploads.Clear();
-                        _jobProcessed?.Invoke();
+                        _allJobsProcessed?.Invoke();
                         break;
                     }
 
-                    logDebug = LogModule.Debug;
-                    Util.ToLog("Process.RunJobs() Analysing job in  [ " + ((Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD") + " ] mode", logDebug);
+                    Util.ToLog("Process.RunJobs() Analysing job in  [ " + ((Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD") + " ] mode", LogModule.Debug);
                     switch (Program._transferMode)
                     {
                         case TransferMode.Upload:
@@ -301,15 +296,13 @@ namespace SendTo
                 {
                     if (funcCancelingPending != null && funcCancelingPending())
                     {
-                        logDebug = LogModule.Debug;
-                        Util.ToLog("Process.RunJobs() canceld by user", logDebug);
+                        Util.ToLog("Process.RunJobs() canceld by user", LogModule.Debug);
                         GlobalStatics.PendingUploads.Clear();
-                        _jobProcessed?.Invoke();
+                        _allJobsProcessed?.Invoke();
                         break;
                     }
 
-                    logDebug = LogModule.Debug;
-                    Util.ToLog("Process.RunJobs() Running job in  [ " + ((Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD") + " ] mode", logDebug);
+                    Util.ToLog("Process.RunJobs() Running job in  [ " + ((Program._transferMode == TransferMode.Download) ? "DOWNLOAD" : "UPLOAD") + " ] mode", LogModule.Debug);
                     string url = Program._server.URLWithoutProtocol + @" / " + job.ServerDMO.FullPath;
                     if (Program._settings.IgnoreRoot == false && Program._recents != null && job.ServerDMO.DmoType != DmoType.Fakeroot)
                     {
@@ -401,7 +394,7 @@ namespace SendTo
                     Thread.Sleep(50);
                 }
 
-                _jobProcessed?.Invoke();
+                _allJobsProcessed?.Invoke();
             }
             #endregion
         }

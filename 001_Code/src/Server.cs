@@ -1479,7 +1479,7 @@ namespace SendTo
         /// <param name="size">the size of the transfer in bytes</param>
         private void SetDownloadQuota(long size)
         {
-            TimeSpan timespan = TimeSpan.FromSeconds(size / 4194304.0);
+            TimeSpan timespan = TimeSpan.FromSeconds(size / (double)DownloadPackageSize);
 
             if (timespan > BrainloopClientLibrary.Properties.Settings.Default.ReceiveTimeout)
             {

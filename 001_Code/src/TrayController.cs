@@ -44,7 +44,7 @@ namespace SendTo
         {
             SetOpacity(Program._settings.TrayOpacity);
 
-            GetTaskBarHeightRise();
+            LoadAnimationIcons();
 
             basicFormHeight = this.Height;
 
@@ -53,7 +53,7 @@ namespace SendTo
             toolTip1.SetToolTip(pnlHeader, TranslationService.Instance.Translate("DragAndDropToAFolder"));
 
             refreshTimer.Tick += new EventHandler(refreshTimer_Tick);
-            refreshTimer.Interval = ((Settings)Program._settings).TrayRefreshMinutes * 60 * 1000;
+            refreshTimer.Interval = Program._settings.TrayRefreshMinutes * 60 * 1000;
             refreshTimer.Start();
 
             ToggleSync();
@@ -67,7 +67,7 @@ namespace SendTo
             SetBottomMostAsDefault();
         }
 
-        private void GetTaskBarHeightRise()
+        private void LoadAnimationIcons()
         {
             List<Icon> imageSequence = new List<Icon>();
 
@@ -139,7 +139,7 @@ namespace SendTo
 
         private void ToggleSync()
         {
-            SyncSettings syncSettings = ((Settings)Program._settings).GetSyncSettings();
+            SyncSettings syncSettings = Program._settings.GetSyncSettings();
 
             if (Program._settings.EnableSync && syncSettings != null)
             {
@@ -182,7 +182,7 @@ namespace SendTo
 
         public void RefreshRecent(bool bUserRefresh)
         {
-            if (!bUserRefresh && lastRefresh > ((Settings)Program._settings).LastWriteTime)
+            if (!bUserRefresh && lastRefresh > Program._settings.LastWriteTime)
             {
                 return;
             }

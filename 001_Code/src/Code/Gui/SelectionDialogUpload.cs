@@ -589,7 +589,7 @@ namespace SendTo
                     return;
 
                 if (this.AddRecent != null && !this.cbTargetFolder.Items.OfType<ComboBoxItemRecent>().Any(itm => itm.Recent.ObjectID == dlgBrowse.Recent.ObjectID))
-                    this.AddRecent((Recent)dlgBrowse.Recent, new Action<IEnumerable<Recent>, Recent>(cbTargetFolder_RecentsChanged));
+                    this.AddRecent(dlgBrowse.Recent, new Action<IEnumerable<Recent>, Recent>(cbTargetFolder_RecentsChanged));
             }
             finally
             {
