@@ -51,7 +51,7 @@ namespace SendTo
             //try to create store or open it if exist
             using (RegistryKey tokenStore = GetCurrentUsersTokenStore())
                 _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
-                    (RegistryKey)tokenStore.CreateSubKey(GetTokenStoreKeyName());
+                    tokenStore.CreateSubKey(GetTokenStoreKeyName());
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace SendTo
             //try to create store or open it if exist
             using (RegistryKey tokenStore = GetCurrentUsersTokenStore())
                 _currentUsersTokenStoreWithUserAndWebServiceAsSubkeys = 
-                    (RegistryKey)tokenStore.CreateSubKey(GetTokenStoreKeyName());
+                    tokenStore.CreateSubKey(GetTokenStoreKeyName());
         }
 
         /// <summary>

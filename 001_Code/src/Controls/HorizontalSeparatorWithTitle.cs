@@ -60,9 +60,9 @@ namespace SendTo.Controls
         }
         private void Layout(Object sender, EventArgs e)
         {
-            var width = this.tableLayoutPanel1.ColumnStyles[1];
-            var greek = string.IsNullOrEmpty(this.labTitle.Text) ? 0 : 5;
-            width.Width = greek;
+            var spacerColumn = this.tableLayoutPanel1.ColumnStyles[1];
+            var spacing = string.IsNullOrEmpty(this.labTitle.Text) ? 0 : 5;
+            spacerColumn.Width = spacing;
         }
         #endregion
 
