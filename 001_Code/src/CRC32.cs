@@ -3,7 +3,7 @@ namespace SendTo
     /// <summary>
     /// Summary description for CRC32.
     /// </summary>
-    public sealed partial class CRC32 : CRC32Base
+    public sealed class CRC32 : CRC32Base
     {
         private static readonly System.Collections.Hashtable _tableCache = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
 

@@ -7,7 +7,7 @@ using SendTo.Code.Enums;
 
 namespace SendTo
 {
-	public partial class CachedFileIcon : IDisposable
+	public class CachedFileIcon : IDisposable
 	{
 		#region Statics fields
 

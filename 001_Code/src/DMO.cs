@@ -10,7 +10,7 @@ using SendTo.Properties;
 
 namespace SendTo
 {
-    public partial class DMO
+    public class DMO
     {
         private byte[] _CRC;
 

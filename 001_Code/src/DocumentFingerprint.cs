@@ -3,7 +3,7 @@ namespace SendTo
     /// <summary>
     /// Utility class which creates a document fingerprint from the CRC checksums of the document content.
     /// </summary>
-    public static partial class DocumentFingerprint
+    public static class DocumentFingerprint
     {
         private static readonly int[] _weights;
 

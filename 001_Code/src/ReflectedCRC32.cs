@@ -3,7 +3,7 @@ namespace SendTo
     /// <summary>
     /// Summary description for ReflectedCRC32.
     /// </summary>
-    public partial class ReflectedCRC32 : CRC32Base
+    public class ReflectedCRC32 : CRC32Base
     {
         private static System.Collections.Hashtable _tableCache = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
 

@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace SendTo
 {
-    public partial class SyncSettings
+    public class SyncSettings
     {
         public Recent DataroomFolder;
         public string LocalFolder;
