@@ -549,11 +549,11 @@ namespace SendTo
         /// <summary>
         ///     Enables the controls again after a login request.
         /// </summary>
-        private void SendRequest()
+        private void EnableControls()
         {
             if (InvokeRequired)
             {
-                Invoke(new MethodInvoker(SendRequest));
+                Invoke(new MethodInvoker(EnableControls));
                 return;
             }
 
@@ -584,7 +584,7 @@ namespace SendTo
             // Check URL.
             if (string.IsNullOrEmpty(txtSystemURL.Text))
             {
-                SendRequest();
+                EnableControls();
                 MessageBox.Show(Translations.TranslationService.Instance.Translate("YouMustGiveAURL"), "Brainloop",
                                 MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
@@ -605,7 +605,7 @@ namespace SendTo
             {
                 if (txtUsername.Text == null || string.IsNullOrEmpty(txtUsername.Text))
                 {
-                    SendRequest();
+                    EnableControls();
                     MessageBox.Show(Translations.TranslationService.Instance.Translate("YouMustGiveALogin"), "Brainloop",
                                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
@@ -613,7 +613,7 @@ namespace SendTo
 
                 if (txtPassword.Text == null || string.IsNullOrEmpty(txtPassword.Text))
                 {
-                    SendRequest();
+                    EnableControls();
                     MessageBox.Show(Translations.TranslationService.Instance.Translate("YouMustGiveAPassword"), "Brainloop",
                                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
@@ -632,7 +632,7 @@ namespace SendTo
 
                 if (string.IsNullOrEmpty(txtCertificateSubject.Text) || certificate == null)
                 {
-                    SendRequest();
+                    EnableControls();
                     MessageBox.Show(TranslationService.Instance.Translate("YouMustSelectACertificate"), "Brainloop",
                             MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
@@ -645,7 +645,7 @@ namespace SendTo
             {
                 if (txtSamlUser.Text == null || string.IsNullOrEmpty(txtSamlUser.Text))
                 {
-                    SendRequest();
+                    EnableControls();
                     MessageBox.Show(Translations.TranslationService.Instance.Translate("YouMustGiveALogin"),
                                     "Brainloop", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
@@ -767,7 +767,7 @@ namespace SendTo
         {
             if (errorMessageText != null)
             {
-                SendRequest();
+                EnableControls();
                 MessageBox.Show(errorMessageText, "Brainloop", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else

@@ -78,7 +78,7 @@ namespace SendTo
 
         #region Member variables
         private readonly Hashtable hashTableLinkInformations = new Hashtable();
-        private readonly Hashtable mProperties = new Hashtable();
+        private readonly Hashtable mSignatures = new Hashtable();
         private static bool boolIsDownloadThreadRunning = false;
         private static bool isDownloadOriginalDocumentsAllowedWithPreview = false;
         private static bool isDownloadBrainmarkAllowed = false;
@@ -195,14 +195,14 @@ namespace SendTo
 
                 String strSignature = String.Empty;
 
-                lock (mProperties)
+                lock (mSignatures)
                 {
-                    if (mProperties[recent.Server.URLWithoutProtocol] != null)
-                        strSignature = (String)mProperties[recent.Server.URLWithoutProtocol];
+                    if (mSignatures[recent.Server.URLWithoutProtocol] != null)
+                        strSignature = (String)mSignatures[recent.Server.URLWithoutProtocol];
                     else
                     {
                         strSignature = recent.Server.GetUserSignature(recent.DataroomID);
-                        mProperties[recent.Server.URLWithoutProtocol] = strSignature;
+                        mSignatures[recent.Server.URLWithoutProtocol] = strSignature;
                     }
 
                     if (!String.IsNullOrEmpty(strSignature))
